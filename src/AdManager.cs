@@ -1,0 +1,90 @@
+using UnityEngine;
+
+public class AdManager : CustomUnitySingletonPersistent<AdManager> {
+	public string AndroidInterstitialUnityId;
+	public string IOSInterstitialUnityId;
+
+	private bool IsInterstisialsAdReady = false;
+	private bool DealyedInterstisialsAd = false;
+
+	/// <summary>
+	/// Method to invoke on ad close 
+	/// </summary>
+	public tdVoidVoid OnClose;
+	public tdVoidVoid OnClick;
+
+	private void OnInterstisialsLoaded() {
+		IsInterstisialsAdReady = true;
+		if (DealyedInterstisialsAd) {
+			DealyedInterstisialsAd = false;
+			GoogleMobileAd.ShowInterstitialAd();
+		}
+	}
+
+	private void OnInterstisialsOpen() {
+	}
+
+	private void OnInterstisialsClose() {
+		IsInterstisialsAdReady = false;
+		GoogleMobileAd.LoadInterstitialAd();
+		OnClose();
+	}
+
+	private void OnInterstisialsLeave() {
+		AnalyticsManager.sendEventHit("Ads", "Clicked");
+		OnClick();
+	}
+
+
+	void Start () {
+		dli.init(out OnClose);
+		dli.init(out OnClick);
+		if (GoogleMobileAd.IsInited) {
+			string id = AndroidInterstitialUnityId;
+			if(Application.platform == RuntimePlatform.IPhonePlayer )
+				id = IOSInterstitialUnityId;
+			//set the interstitial ad unit ID
+			if(!GoogleMobileAd.InterstisialUnitId.Equals(id) )
+				GoogleMobileAd.SetInterstisialsUnitID (AndroidInterstitialUnityId, IOSInterstitialUnityId);			
+		} else {
+			//init  
+			GoogleMobileAd.Init(  AndroidInterstitialUnityId,  IOSInterstitialUnityId );
+		}
+
+		GoogleMobileAd.SetGender(  GoogleGenger.Male);
+
+
+		if (SingletonController<BundleData>.Instance.IsDevelopment) {			
+			GoogleMobileAd.AddTestDevice(SystemInfo.deviceUniqueIdentifier);
+		}
+			
+		GoogleMobileAd.LoadInterstitialAd();
+
+		GoogleMobileAd.controller.addEventListener( "on_interstitial_ad_loaded", OnInterstisialsLoaded );
+		GoogleMobileAd.controller.addEventListener( "on_interstitial_ad_opened", OnInterstisialsOpen );
+		GoogleMobileAd.controller.addEventListener( "on_interstitial_ad_closed", OnInterstisialsClose );
+		GoogleMobileAd.controller.addEventListener( "on_interstitial_ad_left_application", OnInterstisialsClose );
+	}
+
+	public bool isAdReady()
+	{
+		return IsInterstisialsAdReady;
+	}
+
+	public bool ShowInterstitialAd (bool delay_add = false) {
+		if( SingletonController<BundleData>.Instance.UseAds ) {
+			if( IsInterstisialsAdReady ) {
+				AnalyticsManager.sendEventHit("Ads", "Opened");
+				GoogleMobileAd.ShowInterstitialAd();
+				return true;
+			} else {
+				DealyedInterstisialsAd = delay_add;
+			}
+		}
+		else {
+			//ok we have no ads, send message 
+			OnClose();
+		}
+		return false;
+	}
+}

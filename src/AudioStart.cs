@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AudioStart : MonoBehaviour
+{
+    private void Start()
+    {
+        AudioController.PlayMusicPlaylist();
+    }
+}

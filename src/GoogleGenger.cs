@@ -1,0 +1,11 @@
+/*
+ * The values run backward from the listing: Female 0, Male 1, Unknown 2.
+ */
+using UnityEngine;
+
+public enum GoogleGenger
+{
+	Unknown = 2,
+	Male = 1,
+	Female = 0
+}

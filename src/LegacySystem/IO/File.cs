@@ -1,0 +1,7 @@
+namespace LegacySystem.IO
+{
+    public class File
+    {
+        public File() {}
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class PressedPause : MonoBehaviour {
+	public UpdateGUI GUIUpdater;
+	
+	void OnClick() {
+		GUIUpdater.onPause();
+	}
+	
+	public void SetSpriteLevelUp(){
+		gameObject.GetComponent<UISprite>().spriteName = "ic_level_up";
+		((TweenColor)gameObject.GetComponent<TweenColor>()).enabled = true;
+	}
+	
+	public void SetSpritePause(){
+		((TweenColor)gameObject.GetComponent<TweenColor>()).enabled = false;	
+		gameObject.GetComponent<UISprite>().spriteName = "ic_pause";
+		gameObject.GetComponent<UISprite>().color = Color.white;
+	}
+}
