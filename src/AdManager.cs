@@ -37,8 +37,8 @@ public class AdManager : CustomUnitySingletonPersistent<AdManager> {
 
 
 	void Start () {
-		dli.init(out OnClose);
-		dli.init(out OnClick);
+		dli.init(ref OnClose);
+		dli.init(ref OnClick);
 		if (GoogleMobileAd.IsInited) {
 			string id = AndroidInterstitialUnityId;
 			if(Application.platform == RuntimePlatform.IPhonePlayer )

@@ -1,15 +1,5 @@
 using UnityEngine;
 
-public enum EnemyAiState
-{
-    kNoAiState = 0,
-    kIdleDestination,
-    kAttack,
-    kAttackIdle,
-    kKeepFormation,
-    kBreakFormation,
-};
-
 public class EnemyAI : AIInterface
 {
 

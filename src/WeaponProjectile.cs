@@ -41,7 +41,7 @@ public class WeaponProjectile : MonoBehaviour {
 
     public int CalculateDamage(int BaseDamage)
     {
-        return NumberExtension.SolvePoly(BaseDamage, m_damage_multiplier, m_damage_modifier).RoundToClampInt(0, int.MaxValue);
+        return NumberExtension.SolvePoly((float)BaseDamage, m_damage_multiplier, m_damage_modifier).RoundToClampInt(0, int.MaxValue);
     }
 
     public void HitTarget(ActorController ac, int damage, Vector3 worldspace_position)
