@@ -135,9 +135,9 @@ namespace UnityEngine
 		/// and the frame goes on, as in Unity.</summary>
 		internal static bool Call(Behaviour b, string method, object arg = null)
 		{
-			MethodInfo m = Find(b.GetType(), method, 1);
+			MethodInfo m = arg == null ? null : Find(b.GetType(), method, 1);
 			object[] args = new[] { arg };
-			if (m == null || (arg != null && !m.GetParameters()[0].ParameterType.IsInstanceOfType(arg)))
+			if (m == null || !m.GetParameters()[0].ParameterType.IsInstanceOfType(arg))
 			{
 				m = Find(b.GetType(), method, 0);
 				args = null;
@@ -210,17 +210,11 @@ namespace UnityEngine
 
 		static void Phase(string method)
 		{
-			foreach (Behaviour b in s_behaviours.ToArray())
-			{
-				if (!b.Running) continue;
-				if (!b.m_started)
-				{
-					b.m_started = true;
-					Call(b, "Start");
-					if (!b.Running) continue;
-				}
-				if (b is MonoBehaviour) Call(b, method);
-			}
+			Behaviour[] all = s_behaviours.ToArray();
+			foreach (Behaviour b in all)
+				if (b.Running && !b.m_started) { b.m_started = true; Call(b, "Start"); }
+			foreach (Behaviour b in all)
+				if (b.Running && b.m_started && b is MonoBehaviour) Call(b, method);
 			s_behaviours.RemoveAll(b => !b.IsAlive);
 		}
 
