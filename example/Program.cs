@@ -130,6 +130,7 @@ public static class Program
 		Line("stats", "xp " + stats.Xp.Value + " level " + stats.Level.Value + " points " + stats.AssignedXpPoints
 			+ " armor " + Mathf.RoundToInt(stats.get_armor_level() * quarter) + " agility " + Mathf.RoundToInt(stats.get_agility_level() * quarter)
 			+ " firepower " + Mathf.RoundToInt(stats.get_firepower_level() * quarter) + " speed " + Mathf.RoundToInt(stats.get_speed_level() * quarter));
+		Line("projectiles", UnityEngine.Object.FindObjectsOfType<WeaponProjectile>().Length);
 		Line("arrows", UnityEngine.Object.FindObjectsOfType<GameObject>().Count(g => g.name == "Arrow(Clone)"));
 		Line("music volume", F(GameObject.Find("ScrollerFollowCamera/AudioController").GetComponent<AudioController>().Volume));
 		Line("sfx volume", F(Scenes.PlayerWeapon.GetComponent<AudioSource>().volume));
