@@ -23,35 +23,44 @@ public static class Program
 				default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
 			}
 		}
+		Start(data);
+		string line;
+		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null) Execute(line);
+		if (!Engine.QuitRequested) Engine.Quit();
+		return 0;
+	}
+
+	/// <summary>The engine's start: the data folder, the fixed step, the scenes, then Splash.</summary>
+	public static void Start(string data, string scene = "Splash")
+	{
+		Engine.Reset();
+		TimeExtension.isPaused = false;
 		Directory.CreateDirectory(data);
 		Application.persistentDataPath = Path.GetFullPath(data);
 		Time.fixedDeltaTime = TimeExtension.gameDeltaFixed;
 		Scenes.Register();
-		Engine.LoadScene("Splash");
+		Engine.LoadScene(scene);
+	}
 
-		string line;
-		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+	public static void Execute(string line)
+	{
+		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) return;
+		string rest = string.Join(" ", w.Skip(1));
+		switch (w[0])
 		{
-			string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length == 0 || w[0].StartsWith("#")) continue;
-			string rest = string.Join(" ", w.Skip(1));
-			switch (w[0])
-			{
-				case "run":
-					for (int n = int.Parse(w[1]); n > 0 && !Engine.QuitRequested; n--) Engine.Step();
-					break;
-				case "touch": Input.Press(Number(w[1]), Number(w[2])); break;
-				case "release": Input.Release(); break;
-				case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
-				case "click": Click(rest); break;
-				case "slide": Slide(string.Join(" ", w.Skip(1).Take(w.Length - 2)), Number(w[w.Length - 1])); break;
-				case "status": Status(); break;
-				case "quit": Engine.Quit(); break;
-				default: Console.WriteLine("unknown command: " + line); break;
-			}
+			case "run":
+				for (int n = int.Parse(w[1]); n > 0 && !Engine.QuitRequested; n--) Engine.Step();
+				break;
+			case "touch": Input.Press(Number(w[1]), Number(w[2])); break;
+			case "release": Input.Release(); break;
+			case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
+			case "click": Click(rest); break;
+			case "slide": Slide(string.Join(" ", w.Skip(1).Take(w.Length - 2)), Number(w[w.Length - 1])); break;
+			case "status": Status(); break;
+			case "quit": Engine.Quit(); break;
+			default: Console.WriteLine("unknown command: " + line); break;
 		}
-		if (!Engine.QuitRequested) Engine.Quit();
-		return 0;
 	}
 
 	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
@@ -130,6 +139,9 @@ public static class Program
 		Line("stats", "xp " + stats.Xp.Value + " level " + stats.Level.Value + " points " + stats.AssignedXpPoints
 			+ " armor " + Mathf.RoundToInt(stats.get_armor_level() * quarter) + " agility " + Mathf.RoundToInt(stats.get_agility_level() * quarter)
 			+ " firepower " + Mathf.RoundToInt(stats.get_firepower_level() * quarter) + " speed " + Mathf.RoundToInt(stats.get_speed_level() * quarter));
+		Vector3 cam = Camera.main.transform.position;
+		Line("camera", F(cam.x) + " " + F(cam.y));
+		Line("scenery", F(EnviromentController.Instance.LeftBoundary) + " " + F(EnviromentController.Instance.RightBoundary));
 		Line("projectiles", UnityEngine.Object.FindObjectsOfType<WeaponProjectile>().Length);
 		Line("arrows", UnityEngine.Object.FindObjectsOfType<GameObject>().Count(g => g.name == "Arrow(Clone)"));
 		Line("music volume", F(GameObject.Find("ScrollerFollowCamera/AudioController").GetComponent<AudioController>().Volume));

@@ -187,7 +187,7 @@ public static class Scenes
 
 		// ---- camera, environment, scenery ---------------------------------------------------------
 		GameObject cam = Obj("Main Camera", null, 0, 0, -10, null, "MainCamera");
-		Add<Camera>(cam, c => c.orthographicSize = 5);
+		Add<Camera>(cam, c => c.orthographicSize = 4);
 		Add<BoxCollider2D>(cam);
 		Add<CameraShakeAnim>(cam, s => { s.Intensity = 0.3f; s.Duration = 0.1f; s.LoopCount = 2; s.enabled = false; });
 		Add<CameraController>(cam, c => { c.CameraDistance = 10; c.ForwardDistance = 3; c.SpeedToDistance = 4; c.ForwardDistanceCurve = 1; });

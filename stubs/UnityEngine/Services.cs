@@ -118,7 +118,8 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Unload() { s_values = null; }
+		/// <summary>Stand-in's own: forgets what was read, so the next use reads the file again.</summary>
+		public static void Unload() { s_values = null; }
 		static string Get(string key) { string v; return Values.TryGetValue(key, out v) ? v : null; }
 		public static bool HasKey(string key) { return Get(key) != null; }
 		public static int GetInt(string key, int def = 0) { int v; return int.TryParse(Get(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : def; }
