@@ -128,7 +128,8 @@ public static class Program
 		Vector3 pos = player.GetPosition();
 		Line("player", F(pos.x) + " " + F(pos.y));
 		Line("heading", F(player.GetRotation()));
-		Line("health", player.GetHealthComponent().Health + "/" + player.GetHealthComponent().MaxHealth.Value);
+		int max = player.GetHealthComponent().MaxHealth.Value;
+		Line("health", player.GetHealthComponent().Health + "/" + max);
 		Line("ghost", player.IsGhost);
 		Line("controllable", player.IsControllable);
 		Line("enemies", AIController.Instance.iEnemyCount);

@@ -356,6 +356,8 @@ public static class Scenes
 		gui.UpgradeFirepower = Button("Upgrade Firepower", menu, gui.onUpgrade);
 		gui.UpgradeSpeed = Button("Upgrade Speed", menu, gui.onUpgrade);
 		gui.UpgradeAgility = Button("Upgrade Agility", menu, gui.onUpgrade);
+		foreach (UIButton b in new[] { gui.UpgradeArmor, gui.UpgradeFirepower, gui.UpgradeSpeed, gui.UpgradeAgility })
+			b.GetComponent<BoxCollider>().enabled = false;
 		gui.ControlDefault = Add<UIToggle>(Obj("ControlDefault", menu), t => { t.group = 1; t.value = true; });
 		Add<BoxCollider>(gui.ControlDefault.gameObject);
 		EventDelegate.Add(gui.ControlDefault.onChange, gui.GetControlScheme);

@@ -63,7 +63,7 @@ public class AdManager : CustomUnitySingletonPersistent<AdManager> {
 		GoogleMobileAd.controller.addEventListener( "on_interstitial_ad_loaded", OnInterstisialsLoaded );
 		GoogleMobileAd.controller.addEventListener( "on_interstitial_ad_opened", OnInterstisialsOpen );
 		GoogleMobileAd.controller.addEventListener( "on_interstitial_ad_closed", OnInterstisialsClose );
-		GoogleMobileAd.controller.addEventListener( "on_interstitial_ad_left_application", OnInterstisialsClose );
+		GoogleMobileAd.controller.addEventListener( "on_interstitial_ad_left_application", OnInterstisialsLeave );
 	}
 
 	public bool isAdReady()

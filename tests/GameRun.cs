@@ -51,7 +51,8 @@ public class GameRun
 
 	public static float X(Dictionary<string, string> s, string key, int index = 0)
 	{
-		return float.Parse(s[key].Split(' ')[index], System.Globalization.CultureInfo.InvariantCulture);
+		string[] parts = s[key].Split(' ');
+		return float.Parse(parts[index < 0 ? parts.Length + index : index], System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>Commands that reach the first level: start-up, Play, the three tutorial steps and

@@ -48,7 +48,7 @@ public class StartJobTests
 		Assert.Equal("Level Meadow(Clone) difficulty 0", run[1]["level"]);
 		Assert.True(int.Parse(run[1]["enemies"]) > 0);
 		Assert.Contains("[analytics] player win level", run.Output);
-		Assert.True(GameRun.X(run[2], "level", 3) > 0);
+		Assert.True(GameRun.X(run[2], "level", -1) > 0);
 		Assert.Equal("kStatePlayLevel", run[3]["state"]);
 		Assert.True(run.Output.Split('\n').Count(l => l.StartsWith("[analytics] player start level")) >= 2);
 	}
@@ -80,7 +80,7 @@ public class StartJobTests
 		Assert.Contains("[analytics] player death", run.Output);
 		Assert.Equal("False", run[2]["ghost"]);
 		Assert.Equal("0", run[2]["heading"]);
-		Assert.True(GameRun.X(run[2], "level", 3) <= GameRun.X(run[0], "level", 3));
+		Assert.True(GameRun.X(run[2], "level", -1) <= GameRun.X(run[0], "level", -1));
 		Assert.Equal("kStatePlayLevel", run[2]["state"]);
 		Assert.Equal(2, run.Output.Split('\n').Count(l => l.StartsWith("[analytics] player start level")));
 	}

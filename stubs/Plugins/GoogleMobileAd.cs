@@ -43,13 +43,17 @@ public static class GoogleMobileAd
 	public static bool IsInited { get; private set; }
 	public static string InterstisialUnitId { get; private set; } = "";
 	public static bool IsInterstitialShown { get; private set; }
-	public static readonly AdEventDispatcher controller = new AdEventDispatcher();
+	public static AdEventDispatcher controller { get; private set; } = new AdEventDispatcher();
 
 	static bool s_loaded;
 	static int s_shownFrames;
 	static readonly Queue<string> s_next = new Queue<string>();
 
-	static GoogleMobileAd() { Engine.FrameEnd += Tick; }
+	static GoogleMobileAd()
+	{
+		Engine.FrameEnd += Tick;
+		Engine.Resetting += () => { IsInited = s_loaded = IsInterstitialShown = false; s_next.Clear(); controller = new AdEventDispatcher(); };
+	}
 
 	static void Tick()
 	{

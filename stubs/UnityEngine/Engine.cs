@@ -25,6 +25,8 @@ namespace UnityEngine
 
 		/// <summary>Runs at the end of every frame (for the plugin stand-ins' delayed events).</summary>
 		public static event Action FrameEnd;
+		/// <summary>Runs on Reset, so that the plugin stand-ins start anew too.</summary>
+		public static event Action Resetting;
 		public static bool QuitRequested { get; internal set; }
 		public static string LoadedScene { get; private set; }
 
@@ -36,6 +38,7 @@ namespace UnityEngine
 			s_contacts.Clear(); s_contactPairs.Clear(); s_scenes.Clear();
 			s_pendingWake = null; s_load = null; QuitRequested = false; LoadedScene = null;
 			Time.Reset(); Input.Release(); PlayerPrefs.Unload();
+			Resetting?.Invoke();
 		}
 
 		public static void RegisterScene(string name, Action build) { s_scenes[name] = build; }
