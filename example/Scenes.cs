@@ -65,13 +65,18 @@ public static class Scenes
 	{
 		// ---- prefabs --------------------------------------------------------------------------
 		GameObject explosion = Prefab("Explosion", null, 2, 2);
-		Add<AnimScale>(explosion, a => { a.DeltaScale = new Vector3(1, 1, 0); a.Duration = 0.5f; });
+		Add<AnimScale>(explosion, a => { a.DeltaScale = new Vector3(1, 1, 0); a.Duration = 0.5f; a.Callback = true; });
+		Add<AnimDestroyCallback>(explosion);
 
 		GameObject sceneText = Engine.Prefab("SceneText");
 		sceneText.transform.localPosition = new Vector3(0, 0.5f, -2);
 		Add<TextMesh>(sceneText);
-		Add<TextMesh>(Obj("Shadow", sceneText, 0.02f, -0.02f, 0.1f));
-		Add<AutoTextMesh>(sceneText, t => { t.TargetSize = 0.05f; t.ShadowColorMultiply = new Color(0.2f, 0.2f, 0.2f, 1); });
+		Add<MeshRenderer>(sceneText, r => r.enabled = false);
+		Add<StartMeshRendererOnUpdate>(sceneText);
+		GameObject shadow = Obj("Shadow", sceneText, 0.02f, -0.02f, 0.1f);
+		Add<TextMesh>(shadow);
+		Add<AnimTextMeshColor>(shadow, a => { a.TargetColor = new Color(0, 0, 0, 0); a.Duration = 1f; });
+		Add<AutoTextMeshDynamic>(sceneText, t => { t.TargetSize = 0.05f; t.ShadowColorMultiply = new Color(0.2f, 0.2f, 0.2f, 1); t.DeltaEpsilon = 0.5f; });
 		Add<AnimPosition>(sceneText, a => { a.DeltaPosition = new Vector3(0, 1, 0); a.Duration = 1f; a.Callback = true; });
 		Add<AnimAutoTextMeshColor>(sceneText, a => { a.TargetColor = new Color(1, 1, 1, 0); a.Duration = 1f; });
 		Add<AnimDestroyCallback>(sceneText);
@@ -96,7 +101,7 @@ public static class Scenes
 		Add<Rigidbody2D>(fragment, b => b.drag = 1);
 		Add<StartImpulse2D>(fragment, d => { d.MinForce = 1; d.MaxForce = 2; });
 		Add<AnimScale>(fragment, a => { a.DeltaScale = new Vector3(-0.2f, -0.2f, 0); a.Duration = 1f; a.Callback = true; });
-		Add<AnimDestroyCallback>(fragment);
+		Add<AnimDestroyCallbackWithObject>(fragment, c => c.InstanceObject = explosion);
 
 		GameObject xp = Prefab("XP", "Collectable", 0.4f, 0.4f);
 		xp.tag = "Session";
@@ -105,7 +110,7 @@ public static class Scenes
 		Add<ActorXpCollectable>(xp);
 		Add<MoveToActor>(xp, m => { m.Range = 5; m.Speed = 8; });
 		Add<PlayerAttractor>(xp, p => { p.Range = 3; p.ForceOverRange = 5; });
-		Add<AnimScale>(xp, a => { a.DeltaScale = new Vector3(-0.4f, -0.4f, 0); a.Duration = 0.2f; a.Callback = true; a.enabled = false; });
+		Add<AnimPositionAndScale>(xp, a => { a.DeltaPosition = new Vector3(0, 0.5f, 0); a.DeltaScale = new Vector3(-0.4f, -0.4f, 0); a.Duration = 0.2f; a.Callback = true; a.enabled = false; });
 		Add<AnimDestroyCallback>(xp);
 
 		GameObject bullet = Prefab("Bullet", "Projectile", 0.2f, 0.1f);
@@ -202,6 +207,10 @@ public static class Scenes
 
 		GameObject bonus = Obj("Bonus Sign", null, 45, 4);
 		Add<SpriteRenderer>(bonus);
+		Add<AnimPositionLoop>(bonus, a => { a.Id = 0; a.DeltaPosition = new Vector3(0, 0.5f, 0); a.Duration = 0.5f; a.LoopCount = 3; });
+		Add<AnimRotation2D>(bonus, a => { a.Id = 1; a.Duration = 1f; a.LoopCount = 0; a.Callback = true; });
+		Add<AnimController>(bonus);
+		Add<AnimSetInactiveActiveCallback>(bonus);
 		bonus.SetActive(false);
 		GameObject gate = Obj("Activator", null, 40, 0);
 		Add<BoxCollider2D>(gate, b => b.size = new Vector2(1, 20));
@@ -212,6 +221,15 @@ public static class Scenes
 		Add<SpriteRenderer>(overlay, r => r.sharedMaterial = new Material("_Damage"));
 		Add<LocalPropertyController>(overlay, l => { l.UniformType = UniformTypes.kUniformFloat; l.UniformName = "_Damage"; l.SetInvisibleOnZero = true; });
 		Add<Camera2DFollow>(vfx);
+
+		GameObject minimap = Obj("Minimap Camera", null, 0, 0, -10);
+		Add<Camera>(minimap, c => c.orthographicSize = 10);
+		Add<UIViewport>(minimap, v =>
+		{
+			v.topLeft = Obj("MinimapTopLeft", cam, 3, 3.8f).transform;
+			v.bottomRight = Obj("MinimapBottomRight", cam, 6.5f, 1.8f).transform;
+			v.fullSize = 10;
+		});
 
 		GameObject scroller = Obj("ScrollerFollowCamera");
 		Add<Camera2DFollow>(scroller);
@@ -250,6 +268,9 @@ public static class Scenes
 		GameObject smoke = Obj("Smoke", player, -0.5f, 0);
 		Add<ParticleSystem>(smoke, p => p.maxParticles = 50);
 		Add<ActorParticleEmitterController>(smoke, p => { p.MinHealthRatio = 0.2f; p.MaxHealthRatio = 0.7f; });
+		GameObject planeShadow = Obj("Plane Shadow", null, 0, -0.4f, 1);
+		Add<SpriteRenderer>(planeShadow);
+		Add<FollowGameObject>(planeShadow, f => f.Target = player);
 
 		BuildUI();
 	}
@@ -368,6 +389,16 @@ public static class Scenes
 		gui.VolumeBGM = Slider("VolumeBGM", menu);
 		EventDelegate.Add(gui.VolumeBGM.onChange, gui.GetVolumeBGM);
 		Button("Reset", menu, gui.onReset);
+
+		GameObject objective = Engine.Prefab("Objective");
+		Add<UISprite>(objective, o => o.alpha = 0.3f);
+		Add<Objective>(objective, o => o.Description = "Destroy a wave");
+		GameObject goals = Obj("Objectives", menu);
+		Add<UITable>(goals, t => t.columns = 1);
+		Add<DynamicTable>(goals, t => { t.element = objective; t.number = 3; });
+		OnTapMenuButton tabs = Add<OnTapMenuButton>(Obj("Tabs", menu));
+		tabs.ButtonTwo = Button("Tab Two", tabs.gameObject, tabs.ButtonTwoTapped).GetComponent<UISprite>();
+		tabs.ButtonThree = Button("Tab Three", tabs.gameObject, tabs.ButtonThreeTapped).GetComponent<UISprite>();
 
 		// The pause button pauses through PressedPause and, as an NGUI play-tween would, slides the menu.
 		UIButton pause = Button("Pause", hud, () => gui.IGM.Play(!gui.IGM.direction || gui.IGM.tweenFactor <= 0f));

@@ -341,16 +341,17 @@ public class InputController : SingletonController<InputController>
 			return state;
 		} else if(m_read_file != null ) {
 
-			if( m_read_file.EndOfStream ) {
+			if(m_active_fixed_frame <= iFixedFrameCount && key_name == m_active_fixed_key) {
+				m_end_of_stream_reached = m_read_file.EndOfStream;
+				m_active_fixed_key = m_end_of_stream_reached ? -1 : Int32.Parse( m_read_file.ReadLine() );
+				m_active_fixed_frame = m_end_of_stream_reached ? 0 : UInt32.Parse( m_read_file.ReadLine() );				
+				return true;
+			} else if( m_read_file.EndOfStream ) {
 				if( m_end_of_stream_reached ) {
 					m_end_of_stream_reached = false;
 					Debug.LogWarning("End Of Input stream at frame:" + iFixedFrameCount);
 					UnityEngine.Debug.Break();
 				}
-			} else if(m_active_fixed_frame <= iFixedFrameCount && key_name == m_active_fixed_key) {
-				m_active_fixed_key = Int32.Parse( m_read_file.ReadLine() );
-				m_active_fixed_frame = UInt32.Parse( m_read_file.ReadLine() );				
-				return true;
 			}
 
 			return state;

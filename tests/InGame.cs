@@ -12,10 +12,12 @@ public sealed class InGame : IDisposable
 	public readonly string Data;
 
 	/// <summary>Starts Game with the given saved progress (pairs of key and value).</summary>
-	public InGame(params object[] prefs)
+	public InGame(params object[] prefs) : this(GameRun.NewDataFolder(), prefs) { }
+
+	public InGame(string data, object[] prefs)
 	{
 		Console.SetOut(Output);
-		Data = GameRun.NewDataFolder();
+		Data = data;
 		Application.persistentDataPath = Data;
 		PlayerPrefs.Unload();
 		for (int i = 0; i < prefs.Length; i += 2)
