@@ -144,7 +144,7 @@ public static class Scenes
 		GameObject[] levels = {
 			Level("Level Meadow", 0, 35, 4),
 			Level("Level Canyon", 35, 70, 5),
-			Level("Level Storm", 70, 100, 6),
+			Level("Level Storm", 70, 100, 6, xp),
 		};
 
 		GameObject hills = Prefab("Hills", null, 12, 3);
@@ -317,12 +317,13 @@ public static class Scenes
 		return e;
 	}
 
-	static GameObject Level(string name, float min, float max, int population)
+	static GameObject Level(string name, float min, float max, int population, GameObject xpDrop = null)
 	{
 		GameObject l = Engine.Prefab(name);
 		l.tag = "Level";
 		Add<LevelDescription>(l, d =>
 		{
+			d.XpDrop = xpDrop;
 			d.MinDifficulty = min; d.MaxDifficulty = max; d.RequiredPopulation = population; d.MaxPopulation = 3;
 			d.MaximumFormationSize = 3; d.RequiredPopulationModifier = Modifier(1, 1.5f); d.MaxPopulationModifier = Modifier(1, 1.5f);
 		});

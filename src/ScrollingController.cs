@@ -71,11 +71,6 @@ public class ScrollingController : MonoBehaviour
 		}
 	}
 
-	public int GetPieceCount()
-	{
-		return m_pieces.size;
-	}
-
 	float PieceWidth(GameObject piece)
 	{
 		Renderer r = piece.renderer;

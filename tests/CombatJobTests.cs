@@ -26,7 +26,7 @@ public class CombatJobTests
 				shaken |= Camera.main.GetComponent<CameraShakeAnim>().enabled;
 				exploded |= InGame.Count("Explosion(Clone)") > 0;
 				flung |= InGame.All<Rigidbody2D>().Any(b => b.name == "Debris(Clone)" && b.velocity.magnitude > 0.5f);
-				hurt |= health.Health < health.MaxHealth.Value && overlay.GetFloat("_Damage") > 0f;
+				hurt |= health.Health < health.MaxHealth.Value && overlay.GetFloat(Shader.PropertyToID("_Damage")) > 0f;
 				damageText |= InGame.All<TextMesh>().Any(t => t.text.StartsWith("-"));
 				regenerated |= health.Health > lowest;
 				lowest = Mathf.Min(lowest, health.Health);
@@ -162,10 +162,80 @@ public class CombatJobTests
 			Assert.True(game.RunUntil(() => game.Player.GetPosition().y > 2f, 100));
 			game.Do("run 1");
 			Assert.Equal(1f, cam.position.y, 2);
+			Assert.True(game.RunUntil(() => game.Player.GetPosition().y >= 6f, 150));
+			Assert.Equal(270f, game.Player.GetRotation());
 			game.Player.SetPosition(new Vector3(EnviromentController.Instance.LeftBoundary - 30, -6, 0));
 			game.Do("run 2");
 			Assert.True(cam.position.x >= EnviromentController.Instance.LeftBoundary + 6.6f);
 			Assert.Equal(-1f, cam.position.y, 2);
+		}
+	}
+
+	[Fact]
+	public void EachProjectileKindHitsInItsOwnWay()
+	{
+		using (var game = new InGame("tutorial", 1))
+		{
+			game.Do(Play);
+			GameObject enemy = StateController.CreateNoOffset(AIController.Instance.EnemyList[0], game.Player.GetPosition() + new Vector3(4, 0, 0), Quaternion.identity) as GameObject;
+			enemy.GetComponent<EnemyAI>().enabled = false;
+			enemy.GetComponent<ActorController>().IsStationary = true;
+			ActorHealthComponent health = enemy.GetComponent<ActorHealthComponent>();
+			game.Do("run 2");
+			health.Health = 100;
+			WeaponController weapon = Scenes.PlayerWeapon;
+			Assert.Equal(enemy, weapon.GetTarget());
+			GameObject[] kinds = AIController.Instance.EnemyList.Select(e => e.GetComponentInChildren<WeaponController>().ProjectileEntity).ToArray();
+			WeaponProjectile Fire(int kind, Vector3 at)
+			{
+				WeaponProjectile p = (StateController.Create(kinds[kind]) as GameObject).GetComponent<WeaponProjectile>();
+				p.ScaleDamage(1, 0);
+				p.SetupProjectile(weapon, at, 0);
+				return p;
+			}
+
+			WeaponProjectile beam = Fire(1, weapon.transform.position);
+			Assert.Equal(97, health.Health);
+			float reach = (enemy.transform.position - weapon.transform.position).magnitude;
+			Assert.InRange(beam.transform.localScale.x, reach - 0.75f, reach + 0.75f);
+			WeaponProjectile instant = Fire(2, weapon.transform.position);
+			Assert.Equal(93, health.Health);
+			Assert.Equal(enemy.transform, instant.transform.parent);
+			WeaponProjectile bullet = Fire(0, weapon.transform.position);
+			Assert.True(game.RunUntil(() => bullet == null, 20));
+			Assert.Equal(88, health.Health);
+			WeaponProjectile bomb = Fire(3, enemy.transform.position);
+			game.Do("run 1");
+			Assert.Equal(73, health.Health);
+			Assert.True(bomb == null);
+			WeaponProjectile stray = Fire(3, enemy.transform.position + new Vector3(0, 3, 0));
+			game.Do("run 70");
+			Assert.True(stray != null);
+			Assert.True(game.RunUntil(() => stray == null, 10));
+			Assert.Equal(73, health.Health);
+		}
+	}
+
+	[Fact]
+	public void EnemiesLeftBehindRespawnAheadAndALostLevelVoidsItsDrops()
+	{
+		using (var game = new InGame("tutorial", 1))
+		{
+			game.Do(Play);
+			ActorController enemy = InGame.All<EnemyAI>().First().GetComponent<ActorController>();
+			enemy.SetPosition(new Vector3(EnviromentController.Instance.LeftBoundary - 5, 0, 0));
+			game.Do("run 1");
+			Assert.True(enemy.GetPosition().x > Camera.main.transform.position.x + 6);
+
+			GameObject drop = StateController.CreateNoOffset(AIController.Instance.EnemyList[0].GetComponent<DebreeGenerator>().DebreeList[1],
+				new Vector3(-500, 50, 0), Quaternion.identity) as GameObject;
+			drop.GetComponent<ActorXpCollectable>().Setup(1, 9);
+			game.Do("touch 100 50; run 25; release");
+			Assert.True(game.RunUntil(() => game.Player.IsGhost, 200));
+			Assert.True(game.RunUntil(() => StateController.Instance.GetCurrentState() == GameStates.kStateLoadNextLevel, 100));
+			int xp = PlayerStats.Instance.Xp.Value;
+			drop.GetComponent<ActorXpCollectable>().OnCollect(game.Player);
+			Assert.Equal(xp, PlayerStats.Instance.Xp.Value);
 		}
 	}
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		public float pixelWidth { get { return rect.width * Screen.width; } }
 		public float pixelHeight { get { return rect.height * Screen.height; } }
@@ -87,7 +86,7 @@ namespace UnityEngine
 		{
 			foreach (Rigidbody2D b in Engine.All<Rigidbody2D>().ToArray())
 			{
-				if (!b.gameObject.activeInHierarchy || b.isKinematic) continue;
+				if (!b.gameObject.activeInHierarchy) continue;
 				b.velocity += (b.m_force / b.mass + gravity * b.gravityScale) * dt;
 				b.velocity *= 1f / (1f + b.drag * dt);
 				b.m_force = Vector2.zero;
@@ -102,7 +101,6 @@ namespace UnityEngine
 		public float mass = 1f;
 		public float gravityScale = 1f;
 		public float drag;
-		public bool isKinematic;
 		internal Vector2 m_force;
 		/// <summary>The force changes the velocity on the next physics step.</summary>
 		public void AddForce(Vector2 force) { m_force += force; }
@@ -125,9 +123,7 @@ namespace UnityEngine
 		}
 		public bool HasProperty(string n) { return m_floats.ContainsKey(Shader.PropertyToID(n)); }
 		public void SetFloat(int id, float v) { m_floats[id] = v; }
-		public void SetFloat(string n, float v) { SetFloat(Shader.PropertyToID(n), v); }
 		public float GetFloat(int id) { float v; return m_floats.TryGetValue(id, out v) ? v : 0f; }
-		public float GetFloat(string n) { return GetFloat(Shader.PropertyToID(n)); }
 	}
 
 	public static class Shader
@@ -180,7 +176,6 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public int fontSize;
 		public float characterSize = 1f;
-		public TextAnchor anchor;
 	}
 
 	public class ParticleSystem : Component

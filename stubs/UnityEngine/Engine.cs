@@ -28,7 +28,6 @@ namespace UnityEngine
 		/// <summary>Runs on Reset, so that the plugin stand-ins start anew too.</summary>
 		public static event Action Resetting;
 		public static bool QuitRequested { get; internal set; }
-		public static string LoadedScene { get; private set; }
 
 		/// <summary>Destroys everything and clears the engine's state, as a new process would have it.</summary>
 		public static void Reset()
@@ -36,7 +35,7 @@ namespace UnityEngine
 			foreach (GameObject g in s_objects.ToArray()) g.m_destroyed = true;
 			s_objects.Clear(); s_behaviours.Clear(); s_destroys.Clear(); s_coroutines.Clear();
 			s_contacts.Clear(); s_contactPairs.Clear(); s_scenes.Clear();
-			s_pendingWake = null; s_load = null; QuitRequested = false; LoadedScene = null;
+			s_pendingWake = null; s_load = null; QuitRequested = false;
 			Time.Reset(); Input.Release(); PlayerPrefs.Unload();
 			Resetting?.Invoke();
 		}
@@ -55,7 +54,6 @@ namespace UnityEngine
 			{
 				List<Behaviour> wake = s_pendingWake;
 				s_pendingWake = null;
-				LoadedScene = name;
 				foreach (Behaviour b in wake) Wake(b);
 			}
 		}
@@ -207,8 +205,6 @@ namespace UnityEngine
 			}
 			FrameEnd?.Invoke();
 			Input.EndFrame();
-			Time.frameCount++;
-			Time.time += Time.deltaTime;
 		}
 
 		static void Phase(string method)

@@ -40,7 +40,6 @@ namespace UnityEngine
 		public static void Destroy(Object o) { Engine.Destroy(o, 0f); }
 		public static void Destroy(Object o, float t) { Engine.Destroy(o, t); }
 		public static void DestroyObject(Object o) { Engine.Destroy(o, 0f); }
-		public static void DestroyObject(Object o, float t) { Engine.Destroy(o, t); }
 		public static void DestroyImmediate(Object o) { Engine.DestroyNow(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
@@ -103,7 +102,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return m_components.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type t) { return m_components.FirstOrDefault(t.IsInstanceOfType); }
 		public T[] GetComponents<T>() { return m_components.OfType<T>().ToArray(); }
 		public T GetComponentInChildren<T>()
 		{
@@ -118,7 +116,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
 		public void SendMessage(string method, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -163,7 +160,6 @@ namespace UnityEngine
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-		public void SendMessage(string method, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_gameObject.SendMessage(method, options); }
 		public Renderer renderer { get { return m_gameObject.renderer; } }
 		public AudioSource audio { get { return m_gameObject.audio; } }
 		public Camera camera { get { return m_gameObject.camera; } }
@@ -219,7 +215,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
 		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
 		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
-		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{

@@ -16,9 +16,7 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get { return s_fixed; } set { s_fixed = value; } }
 		public static float deltaTime { get { return s_fixed * timeScale; } }
 		public static float timeScale = 1f;
-		public static float time;
-		public static int frameCount;
-		internal static void Reset() { timeScale = 1f; time = 0f; frameCount = 0; }
+		internal static void Reset() { timeScale = 1f; }
 	}
 
 	public static class Screen
@@ -43,7 +41,6 @@ namespace UnityEngine
 		static readonly List<Touch> s_touches = new List<Touch>();
 		static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>();
 		public static Touch[] touches { get { return s_touches.ToArray(); } }
-		public static int touchCount { get { return s_touches.Count; } }
 		public static Vector3 mousePosition { get; private set; }
 		public static bool GetKey(KeyCode k) { return s_keys.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return s_keys.Contains(k); }
@@ -86,7 +83,6 @@ namespace UnityEngine
 		public static string persistentDataPath = ".";
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static bool isPlaying { get { return true; } }
-		public static string loadedLevelName { get { return Engine.LoadedScene; } }
 		public static void Quit() { Engine.Quit(); }
 		/// <summary>The scene is built at the end of a frame once activation is allowed.</summary>
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.LoadAsync(name); }
@@ -140,7 +136,6 @@ namespace UnityEngine
 	{
 		static readonly string[] s_layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "EnvCollision", "Actor", "Projectile", "Collectable" };
 		public static int NameToLayer(string name) { return Array.IndexOf(s_layers, name); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < s_layers.Length ? s_layers[layer] : ""; }
 	}
 
 	public static class Debug
