@@ -10,8 +10,8 @@ public class ScrollingController : MonoBehaviour
 	public GameObject[] Pieces;
 	public float ParalaxFactor;
 
-	cVector<GameObject> m_pieces = new cVector<GameObject>();
-	cVector<float> m_piece_x = new cVector<float>();
+	// each laid piece with its x before the parallax shift
+	cVector<Pair<GameObject, float>> m_pieces = new cVector<Pair<GameObject, float>>();
 	float m_end;
 	float m_offset;
 	int m_next_piece;
@@ -20,10 +20,9 @@ public class ScrollingController : MonoBehaviour
 	{
 		for(int i = 0; i < m_pieces.size; ++i)
 		{
-			StateController.Purge(m_pieces.at(i));
+			StateController.Purge(m_pieces.at(i).first);
 		}
 		m_pieces.clear();
-		m_piece_x.clear();
 		m_next_piece = 0;
 		m_end = left;
 		ParalaxScrolling(camera_target.x);
@@ -35,10 +34,9 @@ public class ScrollingController : MonoBehaviour
 	/// </summary>
 	public float FillSpace(float left, float right)
 	{
-		while(m_pieces.size > 0 && m_piece_x.at(0) + PieceWidth(m_pieces.at(0)) * 0.5f + m_offset < left)
+		while(m_pieces.size > 0 && m_pieces.at(0).second + PieceWidth(m_pieces.at(0).first) * 0.5f + m_offset < left)
 		{
-			StateController.Purge(m_pieces.remove(0));
-			m_piece_x.remove(0);
+			StateController.Purge(m_pieces.remove(0).first);
 		}
 
 		while(Pieces.Length > 0 && m_end + m_offset <= right)
@@ -51,8 +49,7 @@ public class ScrollingController : MonoBehaviour
 			Vector3 position = prefab.transform.position;
 			position.x = x + m_offset;
 			GameObject piece = StateController.CreateNoOffset(prefab, position, prefab.transform.rotation) as GameObject;
-			m_pieces.push_back(piece);
-			m_piece_x.push_back(x);
+			m_pieces.push_back(new Pair<GameObject, float>(piece, x));
 			m_end += width;
 		}
 
@@ -64,9 +61,9 @@ public class ScrollingController : MonoBehaviour
 		m_offset = camera_x * ParalaxFactor;
 		for(int i = 0; i < m_pieces.size; ++i)
 		{
-			Transform t = m_pieces.at(i).transform;
+			Transform t = m_pieces.at(i).first.transform;
 			Vector3 position = t.position;
-			position.x = m_piece_x.at(i) + m_offset;
+			position.x = m_pieces.at(i).second + m_offset;
 			t.position = position;
 		}
 	}

@@ -15,6 +15,14 @@ public class EventDelegate
 	{
 		foreach (EventDelegate d in list.ToArray()) d.m_callback();
 	}
+	/// <summary>Runs the list with the sender as its widget's static current.</summary>
+	public static void Execute<T>(List<EventDelegate> list, ref T current, T sender)
+	{
+		T old = current;
+		current = sender;
+		Execute(list);
+		current = old;
+	}
 }
 
 public class UIWidgetContainer : MonoBehaviour { }
@@ -50,10 +58,7 @@ public class UIButton : UIButtonColor
 
 	void OnClick()
 	{
-		UIButton old = current;
-		current = this;
-		EventDelegate.Execute(onClick);
-		current = old;
+		EventDelegate.Execute(onClick, ref current, this);
 	}
 }
 
@@ -75,10 +80,7 @@ public class UIToggle : UIWidgetContainer
 			if (value && group != 0)
 				foreach (UIToggle t in FindObjectsOfType<UIToggle>())
 					if (t != this && t.group == group) t.value = false;
-			UIToggle old = current;
-			current = this;
-			EventDelegate.Execute(onChange);
-			current = old;
+			EventDelegate.Execute(onChange, ref current, this);
 		}
 	}
 
@@ -102,10 +104,7 @@ public class UIProgressBar : UIWidgetContainer
 			value = Mathf.Clamp01(value);
 			if (m_value == value) return;
 			m_value = value;
-			UIProgressBar old = current;
-			current = this;
-			EventDelegate.Execute(onChange);
-			current = old;
+			EventDelegate.Execute(onChange, ref current, this);
 		}
 	}
 }
@@ -181,10 +180,7 @@ public abstract class UITweener : MonoBehaviour
 		if (m_forward ? m_factor >= 1f : m_factor <= 0f)
 		{
 			enabled = false;
-			UITweener old = current;
-			current = this;
-			EventDelegate.Execute(onFinished);
-			current = old;
+			EventDelegate.Execute(onFinished, ref current, this);
 		}
 	}
 

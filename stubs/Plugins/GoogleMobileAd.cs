@@ -6,34 +6,24 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class CEvent
-{
-	public string name;
-	public object data;
-	public CEvent(string name, object data) { this.name = name; this.data = data; }
-}
+/// <summary>The event that data handlers receive; no handler of the game takes one.</summary>
+public class CEvent { }
 
 public class AdEventDispatcher
 {
-	readonly Dictionary<string, List<EventHandlerFunction>> m_handlers = new Dictionary<string, List<EventHandlerFunction>>();
-	readonly Dictionary<string, List<DataEventHandlerFunction>> m_dataHandlers = new Dictionary<string, List<DataEventHandlerFunction>>();
+	readonly Dictionary<string, EventHandlerFunction> m_handlers = new Dictionary<string, EventHandlerFunction>();
 
-	public void addEventListener(string eventName, EventHandlerFunction handler) { Get(m_handlers, eventName).Add(handler); }
-	public void addEventListener(string eventName, DataEventHandlerFunction handler) { Get(m_dataHandlers, eventName).Add(handler); }
-	public void removeEventListener(string eventName, EventHandlerFunction handler) { Get(m_handlers, eventName).Remove(handler); }
-	public void removeEventListener(string eventName, DataEventHandlerFunction handler) { Get(m_dataHandlers, eventName).Remove(handler); }
+	public void addEventListener(string eventName, EventHandlerFunction handler)
+	{
+		EventHandlerFunction old;
+		m_handlers.TryGetValue(eventName, out old);
+		m_handlers[eventName] = old + handler;
+	}
 
 	public void dispatch(string eventName)
 	{
-		foreach (EventHandlerFunction h in Get(m_handlers, eventName).ToArray()) h();
-		foreach (DataEventHandlerFunction h in Get(m_dataHandlers, eventName).ToArray()) h(new CEvent(eventName, null));
-	}
-
-	static List<T> Get<T>(Dictionary<string, List<T>> d, string k)
-	{
-		List<T> l;
-		if (!d.TryGetValue(k, out l)) d[k] = l = new List<T>();
-		return l;
+		EventHandlerFunction h;
+		if (m_handlers.TryGetValue(eventName, out h)) h();
 	}
 }
 

@@ -18,8 +18,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 		static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
 		static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
-		static readonly HashSet<long> s_contacts = new HashSet<long>();
-		static readonly Dictionary<long, KeyValuePair<Collider2D, Collider2D>> s_contactPairs = new Dictionary<long, KeyValuePair<Collider2D, Collider2D>>();
+		static readonly Dictionary<long, KeyValuePair<Collider2D, Collider2D>> s_contacts = new Dictionary<long, KeyValuePair<Collider2D, Collider2D>>();
 		static List<Behaviour> s_pendingWake;
 		static AsyncOperation s_load;
 
@@ -34,7 +33,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in s_objects.ToArray()) g.m_destroyed = true;
 			s_objects.Clear(); s_behaviours.Clear(); s_destroys.Clear(); s_coroutines.Clear();
-			s_contacts.Clear(); s_contactPairs.Clear(); s_scenes.Clear();
+			s_contacts.Clear(); s_scenes.Clear();
 			s_pendingWake = null; s_load = null; QuitRequested = false;
 			Time.Reset(); Input.Release(); PlayerPrefs.Unload();
 			Resetting?.Invoke();
@@ -88,11 +87,15 @@ namespace UnityEngine
 			if (!b.IsAlive || b.m_awoken || b.gameObject.IsAsset || !b.gameObject.activeInHierarchy) return;
 			b.m_awoken = true;
 			Call(b, "Awake");
-			if (b.enabled && !b.m_enableCalled && b.IsAlive && b.gameObject.activeInHierarchy)
-			{
-				b.m_enableCalled = true;
-				Call(b, "OnEnable");
-			}
+			if (b.enabled && b.IsAlive && b.gameObject.activeInHierarchy) Notify(b, true);
+		}
+
+		/// <summary>Sends OnEnable or OnDisable when the component's running state changes.</summary>
+		internal static void Notify(Behaviour b, bool enabled)
+		{
+			if (b.m_enableCalled == enabled) return;
+			b.m_enableCalled = enabled;
+			Call(b, enabled ? "OnEnable" : "OnDisable");
 		}
 
 		static IEnumerable<GameObject> Tree(GameObject g)
@@ -113,9 +116,9 @@ namespace UnityEngine
 					if (active)
 					{
 						if (!b.m_awoken) Wake(b);
-						else if (b.enabled && !b.m_enableCalled && b.IsAlive) { b.m_enableCalled = true; Call(b, "OnEnable"); }
+						else if (b.enabled && b.IsAlive) Notify(b, true);
 					}
-					else if (b.m_enableCalled) { b.m_enableCalled = false; Call(b, "OnDisable"); }
+					else Notify(b, false);
 				}
 			}
 		}
@@ -246,8 +249,7 @@ namespace UnityEngine
 			if (g != null)
 			{
 				foreach (Transform child in g.transform.m_children.ToArray()) DestroyNow(child.gameObject);
-				foreach (Behaviour b in g.m_components.OfType<Behaviour>())
-					if (b.m_enableCalled) { b.m_enableCalled = false; Call(b, "OnDisable"); }
+				foreach (Behaviour b in g.m_components.OfType<Behaviour>()) Notify(b, false);
 				foreach (Behaviour b in g.m_components.OfType<Behaviour>())
 					if (b.m_awoken) Call(b, "OnDestroy");
 				if (g.transform.m_parent != null) g.transform.m_parent.m_children.Remove(g.transform);
@@ -257,8 +259,7 @@ namespace UnityEngine
 			}
 			else if (c != null && !(c is Transform))
 			{
-				Behaviour b = c as Behaviour;
-				if (b != null && b.m_enableCalled) { b.m_enableCalled = false; Call(b, "OnDisable"); }
+				if (c is Behaviour) Notify((Behaviour)c, false);
 				c.m_destroyed = true;
 				c.gameObject.m_components.Remove(c);
 			}
@@ -373,12 +374,16 @@ namespace UnityEngine
 			{
 				Type t = f.FieldType;
 				object v = f.GetValue(o);
-				if (v != null || typeof(Object).IsAssignableFrom(t) || t.IsValueType) { if (v != null && !t.IsValueType && !(v is string) && !(v is Object) && !(v is IEnumerable) && !(v is AnimationCurve)) SetDefaults(v, depth + 1); continue; }
-				if (t == typeof(string)) v = "";
-				else if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
-				else if (t.IsAbstract) continue;
-				else { v = Activator.CreateInstance(t, true); if (!(v is IEnumerable) && !(v is AnimationCurve)) SetDefaults(v, depth + 1); }
-				f.SetValue(o, v);
+				if (v == null && !t.IsValueType && !typeof(Object).IsAssignableFrom(t))
+				{
+					if (t == typeof(string)) v = "";
+					else if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
+					else if (t.IsAbstract) continue;
+					else v = Activator.CreateInstance(t, true);
+					f.SetValue(o, v);
+				}
+				if (v != null && !t.IsValueType && !(v is string || v is Object || v is IEnumerable || v is AnimationCurve))
+					SetDefaults(v, depth + 1);
 			}
 		}
 
@@ -401,14 +406,12 @@ namespace UnityEngine
 					if (Related(a.transform, b.transform) || !Overlap(a, b)) continue;
 					long key = Key(a, b);
 					now.Add(key);
-					if (s_contacts.Add(key)) { s_contactPairs[key] = new KeyValuePair<Collider2D, Collider2D>(a, b); enters.Add(s_contactPairs[key]); }
+					if (!s_contacts.ContainsKey(key)) enters.Add(s_contacts[key] = new KeyValuePair<Collider2D, Collider2D>(a, b));
 				}
-			var exits = s_contacts.Where(k => !now.Contains(k)).ToList();
-			foreach (long k in exits)
+			foreach (long k in s_contacts.Keys.Where(k => !now.Contains(k)).ToList())
 			{
-				var p = s_contactPairs[k];
+				var p = s_contacts[k];
 				s_contacts.Remove(k);
-				s_contactPairs.Remove(k);
 				if (p.Key.IsAlive && p.Value.IsAlive) Send(p, "OnTriggerExit2D");
 			}
 			foreach (var p in enters) Send(p, "OnTriggerEnter2D");

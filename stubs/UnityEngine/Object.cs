@@ -179,9 +179,7 @@ namespace UnityEngine
 			{
 				if (m_enabled == value) return;
 				m_enabled = value;
-				if (!m_awoken || !IsAlive || !gameObject.activeInHierarchy) return;
-				if (value && !m_enableCalled) { m_enableCalled = true; Engine.Call(this, "OnEnable"); }
-				else if (!value && m_enableCalled) { m_enableCalled = false; Engine.Call(this, "OnDisable"); }
+				if (m_awoken && IsAlive && gameObject.activeInHierarchy) Engine.Notify(this, value);
 			}
 		}
 		internal bool Running { get { return IsAlive && m_enableCalled && gameObject.activeInHierarchy; } }
