@@ -10,6 +10,7 @@ public class GameRun
 {
 	public readonly string Output;
 	public readonly string Data;
+	public readonly System.Text.StringBuilder Errors = new System.Text.StringBuilder();
 	public readonly List<Dictionary<string, string>> Statuses = new List<Dictionary<string, string>>();
 
 	public static string NewDataFolder()
@@ -30,7 +31,7 @@ public class GameRun
 		};
 		using (Process p = Process.Start(info))
 		{
-			p.ErrorDataReceived += (s, e) => { };
+			p.ErrorDataReceived += (s, e) => { lock (Errors) Errors.AppendLine(e.Data); };
 			p.BeginErrorReadLine();
 			p.StandardInput.Write(script.Replace("; ", "\n") + "\n");
 			p.StandardInput.Close();
@@ -47,7 +48,15 @@ public class GameRun
 	}
 
 	public Dictionary<string, string> Last { get { return Statuses.Last(); } }
-	public Dictionary<string, string> this[int i] { get { return Statuses[i]; } }
+	/// <summary>The i-th status; when the run printed fewer, fails with what the program wrote.</summary>
+	public Dictionary<string, string> this[int i]
+	{
+		get
+		{
+			if (i >= Statuses.Count) throw new InvalidOperationException("no status " + i + "; output:\n" + Output + "\nerrors:\n" + Errors);
+			return Statuses[i];
+		}
+	}
 
 	public static float X(Dictionary<string, string> s, string key, int index = 0)
 	{
