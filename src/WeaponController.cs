@@ -274,7 +274,7 @@ public class WeaponController : MonoBehaviour {
                 }
             }
 
-            m_targets.Remove(null);
+            m_targets.RemoveAll(t => t == null);
         } while (reloaded && m_targets.Count > 0);
         
         Retarget();

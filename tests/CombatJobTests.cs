@@ -217,6 +217,24 @@ public class CombatJobTests
 	}
 
 	[Fact]
+	public void ATargetKilledSilentlyLeavesTheWeaponAtTheNextStateChange()
+	{
+		using (var game = new InGame("tutorial", 1))
+		{
+			game.Do(Play);
+			GameObject enemy = StateController.CreateNoOffset(AIController.Instance.EnemyList[0], game.Player.GetPosition() + new Vector3(4, 0, 0), Quaternion.identity) as GameObject;
+			game.Do("run 2");
+			Assert.Equal(enemy, Scenes.PlayerWeapon.GetTarget());
+			enemy.GetComponent<ActorController>().SilentKill();
+			game.Do("run 1");
+			var change = System.Threading.Tasks.Task.Run(() => StateController.Instance.ChangeStateNow(GameStates.kStateOutcomeLevel));
+			Assert.True(change.Wait(10000), "the state change completes");
+			GameObject target = Scenes.PlayerWeapon.GetTarget();
+			Assert.True(ReferenceEquals(target, null) || target != null);
+		}
+	}
+
+	[Fact]
 	public void EnemiesLeftBehindRespawnAheadAndALostLevelVoidsItsDrops()
 	{
 		using (var game = new InGame("tutorial", 1))
