@@ -376,8 +376,9 @@ public class InputController : SingletonController<InputController>
 
 				if(m_active_fixed_frame <= iFixedFrameCount && key_name == m_active_fixed_key) {
 					string input_value = m_read_file.ReadLine();
-					m_active_fixed_key = Int32.Parse( m_read_file.ReadLine() );
-					m_active_fixed_frame = UInt32.Parse( m_read_file.ReadLine() );			
+					m_end_of_stream_reached = m_read_file.EndOfStream;
+					m_active_fixed_key = m_end_of_stream_reached ? -1 : Int32.Parse( m_read_file.ReadLine() );
+					m_active_fixed_frame = m_end_of_stream_reached ? 0 : UInt32.Parse( m_read_file.ReadLine() );			
 			
 					return input_value.Parse<T>();
 				} else if(m_end_of_stream_reached) {					

@@ -4,10 +4,10 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>The example's Game scene run in this process, so a test can look at the objects the
-/// screen would show; the console lines the game prints are kept in Output.</summary>
+/// screen would show; the console lines the game prints, errors too, are kept in Output.</summary>
 public sealed class InGame : IDisposable
 {
-	readonly TextWriter m_console = Console.Out;
+	readonly TextWriter m_console = Console.Out, m_errors = Console.Error;
 	public readonly StringWriter Output = new StringWriter();
 	public readonly string Data;
 
@@ -17,6 +17,7 @@ public sealed class InGame : IDisposable
 	public InGame(string data, object[] prefs)
 	{
 		Console.SetOut(Output);
+		Console.SetError(Output);
 		Data = data;
 		Application.persistentDataPath = Data;
 		PlayerPrefs.Unload();
@@ -49,5 +50,5 @@ public sealed class InGame : IDisposable
 	public static T[] All<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectsOfType<T>(); }
 	public static int Count(string name) { return All<GameObject>().Count(g => g.name == name); }
 
-	public void Dispose() { Console.SetOut(m_console); }
+	public void Dispose() { Console.SetOut(m_console); Console.SetError(m_errors); }
 }

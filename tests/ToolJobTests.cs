@@ -30,6 +30,34 @@ public class ToolJobTests
 	}
 
 	[Fact]
+	public void ARecordingWithoutKeysReplaysItsSeeds()
+	{
+		string Flown(InGame game)
+		{
+			game.Do("run 2; click Play; run 250");
+			return string.Join(" ", InGame.All<ActorController>().OrderBy(a => a.iName).ThenBy(a => a.GetPosition().x)
+				.Select(a => a.GetPosition() + "/" + a.GetRotation()));
+		}
+		Scenes.RecordName = "demo";
+		try
+		{
+			Scenes.Record = true;
+			string recorded, data;
+			using (var game = new InGame("tutorial", 1)) { recorded = Flown(game); data = game.Data; Engine.Quit(); }
+			Assert.Equal(7, File.ReadAllLines(Path.Combine(data, "demo.input")).Length);
+			Scenes.Record = false;
+			string replayData = GameRun.NewDataFolder();
+			File.Copy(Path.Combine(data, "demo.input"), Path.Combine(replayData, "demo.input"));
+			using (var game = new InGame(replayData, new object[] { "tutorial", 1 }))
+			{
+				Assert.Equal(recorded, Flown(game));
+				Assert.DoesNotContain("Exception", game.Output.ToString());
+			}
+		}
+		finally { Scenes.RecordName = ""; Scenes.Record = false; }
+	}
+
+	[Fact]
 	public void TheRecordingKeepsSeedsThenKeysInFrameOrder()
 	{
 		var run = new GameRun("run 30; click Play; run 2; click ArrowUp; click ArrowDown; click Target; run 90; touch 100 400; run 3; "
