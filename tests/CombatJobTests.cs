@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 5, 6 and 11 in the example's Game scene, and the rules they rest on.</summary>
+/// <summary>Jobs 5, 6, 7 and 11 in the example's Game scene, and the rules they rest on.</summary>
 [Collection("engine")]
 public class CombatJobTests
 {
@@ -231,6 +231,26 @@ public class CombatJobTests
 			Assert.True(change.Wait(10000), "the state change completes");
 			GameObject target = Scenes.PlayerWeapon.GetTarget();
 			Assert.True(ReferenceEquals(target, null) || target != null);
+		}
+	}
+
+	[Fact]
+	public void CrashingLosesTheLevelAndTheNextOneFollows()
+	{
+		using (var game = new InGame("tutorial", 1, "difficulty", 300f))
+		{
+			game.Do(Play + "; touch 700 240");
+			Assert.True(game.RunUntil(() => PlayerStats.Instance.Xp.Value > 0, 300));
+			game.Do("release; touch 100 50; run 25; release");
+			Assert.True(game.RunUntil(() => game.Player.IsGhost, 200));
+			Assert.Contains(Scenes.Gui.StoryboardText.text, new[] { "Shot down!", "Mayday!" });
+			Assert.True(game.RunUntil(() => !game.Player.IsGhost, 200));
+			Assert.Equal((300 - PlayerStats.Instance.Xp.Value) / 10f, PlayerStats.Instance.GetDifficultyLevel(), 3);
+			Assert.True(game.RunUntil(() => StateController.Instance.GetCurrentState() == GameStates.kStatePlayLevel, 5));
+			Assert.Equal(0f, game.Player.GetRotation());
+			string output = game.Output.ToString();
+			Assert.Contains("[analytics] player death", output);
+			Assert.Equal(2, output.Split('\n').Count(l => l.StartsWith("[analytics] player start level")));
 		}
 	}
 

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Jobs 1, 2, 3, 4 and 7, played through the example program.</summary>
+/// <summary>Jobs 1, 2, 3 and 4, played through the example program.</summary>
 public class StartJobTests
 {
 	[Fact]
@@ -68,20 +68,5 @@ public class StartJobTests
 			+ "touch 700 400; run 10; status");
 		Assert.Equal("kControllScheme2", mirrored[0]["control scheme"]);
 		Assert.True(GameRun.X(mirrored[1], "heading") > 20);
-	}
-
-	[Fact]
-	public void CrashingLosesTheLevelAndTheNextOneFollows()
-	{
-		var run = new GameRun(GameRun.ToFirstLevel + "; status; touch 100 50; run 25; release; run 80; status; run 120; status");
-		Assert.Equal("False", run[0]["ghost"]);
-		Assert.Equal("True", run[1]["ghost"]);
-		Assert.Contains(run[1]["story"], new[] { "Shot down!", "Mayday!" });
-		Assert.Contains("[analytics] player death", run.Output);
-		Assert.Equal("False", run[2]["ghost"]);
-		Assert.Equal("0", run[2]["heading"]);
-		Assert.True(GameRun.X(run[2], "level", -1) <= GameRun.X(run[0], "level", -1));
-		Assert.Equal("kStatePlayLevel", run[2]["state"]);
-		Assert.Equal(2, run.Output.Split('\n').Count(l => l.StartsWith("[analytics] player start level")));
 	}
 }

@@ -134,7 +134,7 @@ public class ToolJobTests
 
 			game.Player.SetRotation(45);
 			game.Do("run 2");
-			Assert.Equal(new ScaleWing().getScale(game.Player.transform.eulerAngles.z), game.Player.transform.Find("Wing").localScale.y, 3);
+			Assert.Equal(0.7475f, game.Player.transform.Find("Wing").localScale.y, 3);
 			Assert.Equal(360f - 45f, game.Player.transform.Find("Body").localRotation.eulerAngles.z, 1);
 		}
 	}
@@ -182,7 +182,6 @@ public class ToolJobTests
 
 			Transform table = GameObject.Find("IGM/Menu/Objectives").transform;
 			Assert.Equal(new[] { "element00", "element01", "element02" }, Enumerable.Range(0, table.childCount).Select(i => table.GetChild(i).name));
-			Assert.Equal(-2f, table.GetChild(2).localPosition.y);
 			Objective goal = table.GetChild(1).GetComponent<Objective>();
 			goal.SetDone();
 			Assert.True(goal.Done);

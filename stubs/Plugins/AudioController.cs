@@ -1,16 +1,14 @@
-// Stand-in for the audio toolkit's AudioController: the music playlist start and the music
-// volume, reported on the console. No sound is played.
+// Stand-in for the audio toolkit's AudioController: the music playlist start, reported as an
+// "[audio]" console line, and the music volume that the game sets. No sound is played.
 using System;
 using UnityEngine;
 
 public class AudioController : MonoBehaviour
 {
-	public static bool IsPlaylistPlaying { get; private set; }
 	public float Volume = 1f;
 
 	public static void PlayMusicPlaylist()
 	{
-		IsPlaylistPlaying = true;
 		Console.WriteLine("[audio] music playlist started");
 	}
 }

@@ -25,13 +25,9 @@ namespace UnityEngine
 		public static int height = 480;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
-		public TouchPhase phase;
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, LeftControl = 306 }
@@ -50,22 +46,13 @@ namespace UnityEngine
 		public static void Press(float x, float y)
 		{
 			s_touches.Clear();
-			s_touches.Add(new Touch { fingerId = 0, position = new Vector2(x, y), phase = TouchPhase.Began });
+			s_touches.Add(new Touch { position = new Vector2(x, y) });
 			mousePosition = new Vector3(x, y, 0);
 		}
 		public static void Release() { s_touches.Clear(); s_keys.Clear(); }
 		/// <summary>Stand-in's own: a key pressed for the next frame.</summary>
 		public static void PressKey(KeyCode k) { s_keys.Add(k); }
-		internal static void EndFrame()
-		{
-			s_keys.Clear();
-			for (int i = 0; i < s_touches.Count; i++)
-			{
-				Touch t = s_touches[i];
-				t.phase = TouchPhase.Stationary;
-				s_touches[i] = t;
-			}
-		}
+		internal static void EndFrame() { s_keys.Clear(); }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
@@ -117,14 +104,10 @@ namespace UnityEngine
 		/// <summary>Stand-in's own: forgets what was read, so the next use reads the file again.</summary>
 		public static void Unload() { s_values = null; }
 		static string Get(string key) { string v; return Values.TryGetValue(key, out v) ? v : null; }
-		public static bool HasKey(string key) { return Get(key) != null; }
 		public static int GetInt(string key, int def = 0) { int v; return int.TryParse(Get(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : def; }
 		public static float GetFloat(string key, float def = 0f) { float v; return float.TryParse(Get(key), NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : def; }
-		public static string GetString(string key, string def = "") { return Get(key) ?? def; }
 		public static void SetInt(string key, int v) { Values[key] = v.ToString(CultureInfo.InvariantCulture); }
 		public static void SetFloat(string key, float v) { Values[key] = v.ToString("R", CultureInfo.InvariantCulture); }
-		public static void SetString(string key, string v) { Values[key] = v; }
-		public static void DeleteAll() { Values.Clear(); }
 		public static void Save()
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(FilePath)));
