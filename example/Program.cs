@@ -65,17 +65,18 @@ public static class Program
 
 	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-	/// <summary>NGUI's click: only on an active object whose collider is enabled.</summary>
+	/// <summary>NGUI's click: only on an active object whose collider is enabled and that the
+	/// screen shows.</summary>
 	static void Click(string name)
 	{
-		if (name == "Ad")
+		if (name == "Ad" && GoogleMobileAd.IsInterstitialShown)
 		{
 			GoogleMobileAd.ClickInterstitial();
 			return;
 		}
 		GameObject go = GameObject.Find(name);
 		BoxCollider collider = go != null ? go.GetComponent<BoxCollider>() : null;
-		if (collider == null || !collider.enabled)
+		if (collider == null || !collider.enabled || !Shown(go))
 		{
 			Console.WriteLine("cannot click " + name);
 			return;
@@ -91,7 +92,7 @@ public static class Program
 	{
 		GameObject go = GameObject.Find(name);
 		UIProgressBar bar = go != null ? go.GetComponent<UIProgressBar>() : null;
-		if (bar == null) Console.WriteLine("cannot slide " + name);
+		if (bar == null || !Shown(go)) Console.WriteLine("cannot slide " + name);
 		else bar.value = value;
 	}
 
@@ -150,11 +151,34 @@ public static class Program
 		Line("control scheme", InputController.Instance.ControllScheme);
 		Line("pause sprite", gui.PauseButton.spriteName);
 		Line("ad shown", GoogleMobileAd.IsInterstitialShown);
+		Transform sign = Scenes.BonusSign.transform;
+		Line("sign", Scenes.BonusSign.activeInHierarchy ? F(sign.position.x) + " " + F(sign.position.y) + " " + F(sign.eulerAngles.z) : "hidden");
+		Objective[] goals = UnityEngine.Object.FindObjectsOfType<Objective>();
+		Line("objectives", goals.Count(o => o.Done) + "/" + goals.Length + " done");
+		OnTapMenuButton tabs = UnityEngine.Object.FindObjectOfType<OnTapMenuButton>();
+		Line("tab", (tabs.ButtonTwo.depth > tabs.ButtonThree.depth ? tabs.ButtonTwo : tabs.ButtonThree).name);
 	}
 
+	/// <summary>Active, with an effective alpha above 0: its own UIWidget's alpha times that of
+	/// each UIWidget above it.</summary>
 	static bool Visible(GameObject g)
 	{
-		UIWidget w = g.GetComponent<UIWidget>();
-		return g.activeInHierarchy && (w == null || w.alpha > 0f);
+		float alpha = 1f;
+		for (Transform t = g.transform; t != null; t = t.parent)
+		{
+			UIWidget w = t.GetComponent<UIWidget>();
+			if (w != null) alpha *= w.alpha;
+		}
+		return g.activeInHierarchy && alpha > 0f;
+	}
+
+	/// <summary>What NGUI's camera can hit: visible and inside the screen, a UI object in the UI's
+	/// own pixel coordinates (its root at the screen's centre), a scene object through the main camera.</summary>
+	static bool Shown(GameObject g)
+	{
+		Transform root = g.transform.root;
+		Vector3 p = root.tag == "UI" ? g.transform.position - root.position + new Vector3(Screen.width / 2f, Screen.height / 2f, 0)
+			: Camera.main.WorldToScreenPoint(g.transform.position);
+		return Visible(g) && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
 	}
 }

@@ -14,6 +14,7 @@ public static class Scenes
 	public static UpdateGUI Gui;
 	public static UILabel TutorialText;
 	public static WeaponController PlayerWeapon;
+	public static GameObject BonusSign;
 
 	public static void Register()
 	{
@@ -78,7 +79,7 @@ public static class Scenes
 		Add<AnimTextMeshColor>(shadow, a => { a.TargetColor = new Color(0, 0, 0, 0); a.Duration = 1f; });
 		Add<AutoTextMeshDynamic>(sceneText, t => { t.TargetSize = 0.05f; t.ShadowColorMultiply = new Color(0.2f, 0.2f, 0.2f, 1); t.DeltaEpsilon = 0.5f; });
 		Add<AnimPosition>(sceneText, a => { a.DeltaPosition = new Vector3(0, 1, 0); a.Duration = 1f; a.Callback = true; });
-		Add<AnimAutoTextMeshColor>(sceneText, a => { a.TargetColor = new Color(1, 1, 1, 0); a.Duration = 1f; });
+		Add<AnimAutoTextMeshColor>(sceneText, a => { a.TargetColor = new Color(1, 1, 1, 0); a.Duration = 1f; a.Delay = TimeExtension.gameDeltaFixed; });
 		Add<AnimDestroyCallback>(sceneText);
 
 		GameObject halo = Prefab("Halo", null, 0.5f, 0.5f);
@@ -205,12 +206,14 @@ public static class Scenes
 		GameObject ground = Obj("Ground", null, 0, -6.5f, 0, "EnvCollision");
 		Add<BoxCollider2D>(ground, b => b.size = new Vector2(1000000, 1.2f));
 
-		GameObject bonus = Obj("Bonus Sign", null, 45, 4);
+		GameObject bonus = BonusSign = Obj("Bonus Sign", null, 45, 3);
 		Add<SpriteRenderer>(bonus);
 		Add<AnimPositionLoop>(bonus, a => { a.Id = 0; a.DeltaPosition = new Vector3(0, 0.5f, 0); a.Duration = 0.5f; a.LoopCount = 3; });
 		Add<AnimRotation2D>(bonus, a => { a.Id = 1; a.Duration = 1f; a.LoopCount = 0; a.Callback = true; });
-		Add<AnimController>(bonus);
+		AnimController anims = Add<AnimController>(bonus);
 		Add<AnimSetInactiveActiveCallback>(bonus);
+		Add<BoxCollider>(bonus);
+		EventDelegate.Add(Add<UIButton>(bonus).onClick, () => anims.SetSingleAnim(1));
 		bonus.SetActive(false);
 		GameObject gate = Obj("Activator", null, 40, 0);
 		Add<BoxCollider2D>(gate, b => b.size = new Vector2(1, 20));
@@ -393,13 +396,17 @@ public static class Scenes
 
 		GameObject objective = Engine.Prefab("Objective");
 		Add<UISprite>(objective, o => o.alpha = 0.3f);
-		Add<Objective>(objective, o => o.Description = "Destroy a wave");
+		Objective goal = Add<Objective>(objective, o => o.Description = "Destroy a wave");
+		Add<BoxCollider>(objective);
+		EventDelegate.Add(Add<UIButton>(objective).onClick, goal.SetDone);
 		GameObject goals = Obj("Objectives", menu);
 		Add<UITable>(goals, t => t.columns = 1);
 		Add<DynamicTable>(goals, t => { t.element = objective; t.number = 3; });
 		OnTapMenuButton tabs = Add<OnTapMenuButton>(Obj("Tabs", menu));
 		tabs.ButtonTwo = Button("Tab Two", tabs.gameObject, tabs.ButtonTwoTapped).GetComponent<UISprite>();
 		tabs.ButtonThree = Button("Tab Three", tabs.gameObject, tabs.ButtonThreeTapped).GetComponent<UISprite>();
+		tabs.ButtonTwo.depth = 6;
+		tabs.ButtonThree.depth = 4;
 
 		// The pause button pauses through PressedPause and, as an NGUI play-tween would, slides the menu.
 		UIButton pause = Button("Pause", hud, () => gui.IGM.Play(!gui.IGM.direction || gui.IGM.tweenFactor <= 0f));
@@ -430,7 +437,7 @@ public static class Scenes
 
 		GameObject end = Obj("End", igm);
 		gui.End = Add<UIWidget>(end);
-		Label("EndText", end, "You have reached the top. The game starts over.");
+		Label("EndText", end, "You have reached the top.");
 		end.SetActive(false);
 	}
 }

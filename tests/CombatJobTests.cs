@@ -27,14 +27,15 @@ public class CombatJobTests
 				exploded |= InGame.Count("Explosion(Clone)") > 0;
 				flung |= InGame.All<Rigidbody2D>().Any(b => b.name == "Debris(Clone)" && b.velocity.magnitude > 0.5f);
 				hurt |= health.Health < health.MaxHealth.Value && overlay.GetFloat(Shader.PropertyToID("_Damage")) > 0f;
-				damageText |= InGame.All<TextMesh>().Any(t => t.text.StartsWith("-"));
+				damageText |= InGame.All<AnimAutoTextMeshColor>().Select(a => a.GetIndex() > 0 ? a.GetComponent<TextMesh>() : null)
+					.Any(t => t != null && t.text.StartsWith("-") && t.color.r == 1f && t.color.g < 0.5f);
 				regenerated |= health.Health > lowest;
 				lowest = Mathf.Min(lowest, health.Health);
 				return locked && shaken && exploded && flung && hurt && damageText && regenerated;
 			}, 400);
 			Assert.True(locked, "sight on a locked target");
 			Assert.True(exploded && shaken && flung, "a kill explodes, shakes the camera and flings debris");
-			Assert.True(hurt && damageText, "enemy fire hurts the player, with text and overlay");
+			Assert.True(hurt && damageText, "enemy fire hurts the player, with red text after its first frame, and overlay");
 			Assert.True(regenerated, "health regenerates");
 			Assert.True(game.RunUntil(() => InGame.Count("Debris(Clone)") == 0 && InGame.Count("Explosion(Clone)") == 0, 100));
 		}

@@ -19,7 +19,7 @@ public class ProgressJobTests
 			Assert.Equal("400/" + stats.GetXpForLevel(21), gui.MenuCurrentXP.text);
 			Assert.Equal("ic_level_up", gui.PauseButton.spriteName);
 
-			game.Do("click Pause; click Upgrade Armor; click Upgrade Speed; click Upgrade Agility; click Upgrade Firepower");
+			game.Do("click Pause; run 8; click Upgrade Armor; click Upgrade Speed; click Upgrade Agility; click Upgrade Firepower");
 			Assert.Equal(5, stats.AssignedXpPoints);
 			Assert.Equal(104, game.Player.GetHealthComponent().MaxHealth.Value);
 			Assert.Equal(3.12f, game.Player.Speed.Value, 3);
@@ -76,21 +76,36 @@ public class ProgressJobTests
 	[Fact]
 	public void ProgressAndSettingsSurviveARestartAndResetBringsTheTutorialBack()
 	{
-		var first = new GameRun(GameRun.ToFirstLevel + "; click Pause; slide VolumeBGM 0.3; slide VolumeSFX 0.2; click ControlReverse; "
+		var first = new GameRun(GameRun.ToFirstLevel + "; click Pause; run 8; slide VolumeBGM 0.3; slide VolumeSFX 0.2; click ControlReverse; "
 			+ "click Pause; touch 100 240; run 200; release; run 100; status");
-		var second = new GameRun("run 30; status; click Play; run 92; click Pause; click Upgrade Firepower; click Pause; status", first.Data);
+		var second = new GameRun("run 30; status; click Play; run 92; click Pause; run 8; click Upgrade Firepower; click Pause; status", first.Data);
 		string[] kept = { "stats", "music volume", "sfx volume", "control scheme" };
 		foreach (string key in kept) Assert.Equal(first[0][key], second[0][key]);
 		Assert.Equal(GameRun.X(first[0], "level", -1), GameRun.X(second[0], "level", -1));
 		Assert.Equal("kStatePlayLevel", second[1]["state"]);
 
-		var third = new GameRun("run 30; status; click Play; run 92; click Pause; click Reset; click Pause; run 1; status", first.Data);
+		var third = new GameRun("run 30; status; click Play; run 92; click Pause; run 8; click Reset; click Pause; run 1; status", first.Data);
 		Assert.Contains("firepower 1", third[0]["stats"]);
 		Assert.Contains("[analytics] player reset xp -1", third.Output);
 		Assert.Equal("xp 0 level 1 points 1 armor 0 agility 0 firepower 0 speed 0", third[1]["stats"]);
 		var fourth = new GameRun("run 30; click Play; run 2; status", first.Data);
 		Assert.Equal("kTutorialState", fourth[0]["state"]);
 		Assert.Equal("kControllScheme1", fourth[0]["control scheme"]);
+	}
+
+	[Fact]
+	public void ClicksReachOnlyWhatTheScreenShows()
+	{
+		using (var game = new InGame("tutorial", 1))
+		{
+			game.Do("run 2; click Play; run 90; click Play; click Reset; slide VolumeBGM 0.5; click Ad; run 1");
+			foreach (string refused in new[] { "cannot click Play", "cannot click Reset", "cannot slide VolumeBGM", "cannot click Ad" })
+				Assert.Contains(refused, game.Output.ToString());
+			Assert.Equal(GameStates.kStatePlayLevel, StateController.Instance.GetCurrentState());
+			Assert.Equal(1, PlayerPrefs.GetInt("tutorial", 0));
+			game.Do("click Pause; run 8; click Reset");
+			Assert.Equal(0, PlayerPrefs.GetInt("tutorial", 1));
+		}
 	}
 
 	[Fact]

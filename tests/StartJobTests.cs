@@ -64,7 +64,7 @@ public class StartJobTests
 		Assert.True(int.Parse(run[4]["projectiles"]) > 0);
 		Assert.Equal(6, run.Statuses.Count);
 
-		var mirrored = new GameRun(GameRun.ToFirstLevel + "; click Pause; click ControlReverse; click Pause; run 1; status; "
+		var mirrored = new GameRun(GameRun.ToFirstLevel + "; click Pause; run 8; click ControlReverse; click Pause; run 1; status; "
 			+ "touch 700 400; run 10; status");
 		Assert.Equal("kControllScheme2", mirrored[0]["control scheme"]);
 		Assert.True(GameRun.X(mirrored[1], "heading") > 20);

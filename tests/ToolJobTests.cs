@@ -118,20 +118,6 @@ public class ToolJobTests
 			game.Do("run 13");
 			Assert.True(text == null);
 
-			GameObject bonus = GameObject.Find("Activator").GetComponent<ActivatorScript>().ObjectList[0];
-			bonus.SetActive(true);
-			AnimController anims = bonus.GetComponent<AnimController>();
-			float start = bonus.transform.position.y;
-			anims.StartAnim(0);
-			game.Do("run 6");
-			Assert.True(bonus.transform.position.y > start + 0.2f);
-			Assert.Equal(0f, bonus.transform.eulerAngles.z);
-			anims.SetSingleAnim(1);
-			game.Do("run 13");
-			Assert.True(bonus.transform.eulerAngles.z > 90f);
-			game.Do("run 13");
-			Assert.False(bonus.activeSelf);
-
 			game.Player.SetRotation(45);
 			game.Do("run 2");
 			Assert.Equal(0.7475f, game.Player.transform.Find("Wing").localScale.y, 3);
@@ -179,17 +165,24 @@ public class ToolJobTests
 			game.Do("run 5");
 			Assert.True(bonus.activeSelf);
 			Assert.True(gate == null);
+			Vector3 at = bonus.transform.position;
+			game.Do("click Bonus Sign; run 13");
+			Assert.True(bonus.transform.eulerAngles.z > 90f);
+			Assert.Equal(at, bonus.transform.position);
+			game.Do("run 13");
+			Assert.False(bonus.activeSelf);
 
 			Transform table = GameObject.Find("IGM/Menu/Objectives").transform;
 			Assert.Equal(new[] { "element00", "element01", "element02" }, Enumerable.Range(0, table.childCount).Select(i => table.GetChild(i).name));
-			Objective goal = table.GetChild(1).GetComponent<Objective>();
-			goal.SetDone();
-			Assert.True(goal.Done);
-			Assert.Equal(1f, goal.GetComponent<UISprite>().alpha);
+			game.Do("click Pause; run 8; click element01");
+			Assert.Equal(new[] { false, true, false }, Enumerable.Range(0, 3).Select(i => table.GetChild(i).GetComponent<Objective>().Done));
+			Assert.Equal(1f, table.GetChild(1).GetComponent<UISprite>().alpha);
 
-			game.Do("click Tab Three");
+			game.Do("click Tab Three; status");
 			Assert.Equal(6, GameObject.Find("IGM/Menu/Tabs/Tab Three").GetComponent<UISprite>().depth);
 			Assert.Equal(4, GameObject.Find("IGM/Menu/Tabs/Tab Two").GetComponent<UISprite>().depth);
+			foreach (string line in new[] { "sign: hidden", "objectives: 1/3 done", "tab: Tab Three" }) Assert.Contains(line, game.Output.ToString());
+			game.Do("click Pause");
 
 			Vector3 cam = Camera.main.transform.position;
 			Assert.Equal(cam.x, GameObject.Find("ScrollerFollowCamera").transform.position.x);

@@ -5,15 +5,22 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
+/// <summary>A call wired in the scene. A method of a MonoBehaviour is also kept, as NGUI keeps it,
+/// as its target and name, so that a copy of a prefab calls the method of its own copy.</summary>
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 	readonly Callback m_callback;
-	public EventDelegate(Callback callback) { m_callback = callback; }
+	[SerializeField] MonoBehaviour m_target;
+	[SerializeField] string m_method;
+	EventDelegate() { }
+	public EventDelegate(Callback callback) { m_callback = callback; m_target = callback.Target as MonoBehaviour; m_method = callback.Method.Name; }
 	public static void Add(List<EventDelegate> list, Callback callback) { list.Add(new EventDelegate(callback)); }
 	public static void Execute(List<EventDelegate> list)
 	{
-		foreach (EventDelegate d in list.ToArray()) d.m_callback();
+		foreach (EventDelegate d in list.ToArray())
+			(d.m_callback ?? (Callback)System.Delegate.CreateDelegate(typeof(Callback), d.m_target, d.m_method))();
 	}
 	/// <summary>Runs the list with the sender as its widget's static current.</summary>
 	public static void Execute<T>(List<EventDelegate> list, ref T current, T sender)
