@@ -90,10 +90,9 @@ public static class GoogleMobileAd
 		controller.dispatch("on_interstitial_ad_opened");
 	}
 
-	/// <summary>Stand-in's own: the user clicks the shown interstitial.</summary>
+	/// <summary>Stand-in's own: the user clicks the shown interstitial (the start clicks only a shown one).</summary>
 	public static void ClickInterstitial()
 	{
-		if (!IsInterstitialShown) return;
 		controller.dispatch("on_interstitial_ad_left_application");
 		Close();
 	}
