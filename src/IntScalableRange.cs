@@ -21,7 +21,7 @@ public class IntScalableRange : iScale
 			setDirty();
 		}
 		
-		return base.Evaluate(MinValue);
+		return Evaluate(MinValue);
 	}
 
 	public override int Evaluate(int old_value)	{

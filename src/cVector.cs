@@ -60,7 +60,7 @@ public class cVector<T>
 	public cVector(cVector<T> v)
 	{
 		size = v.size;
-		data = v.data.Clone() as T[];
+		data = v.data == null ? null : v.data.Clone() as T[];
 		m_cap = v.m_cap;
 	}
 
@@ -163,7 +163,8 @@ public class cVector<T>
 
 	public void remove(T dta)
 	{
-		remove (find (dta));
+		var i = find (dta);
+		if (i < size) remove (i);
 	}
 	
 	/// <summary>

@@ -103,8 +103,8 @@ public class iScale
 			if(parent == null)
 			{
 				iScale ret = Next;
-				ret.First = ret;
-				ret.setDirty(1);
+				for(iScale s=ret;s!=null;s=s.Next) s.First = ret;
+				if(ret != null) ret.setDirty(1);
 				Next = null;
 				First = this;
 				return ret;

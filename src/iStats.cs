@@ -28,7 +28,7 @@ public class iScaleForward : iScale
     {
         if(Forward!=null)
         {
-            Forward.Evaluate(base.Evaluate(base_value));
+            return Forward.Evaluate(base.Evaluate(base_value));
         }
         return base.Evaluate(base_value);
     }
@@ -37,7 +37,7 @@ public class iScaleForward : iScale
     {
         if (Forward != null)
         {
-            Forward.Evaluate(base.Evaluate(base_value));
+            return Forward.Evaluate(base.Evaluate(base_value));
         }
         return base.Evaluate(base_value);
     }
@@ -136,8 +136,7 @@ public class ScalableFloat
         {
             if (m_scale_interface.isDirty(ref m_update_index))
             {
-                m_update_index = m_scale_interface.GetUpdateIndex();
-                ValueEvaluated = m_scale_interface.Evaluate(ValueFloat);
+                Reevaluate();
             }
             return ValueEvaluated;
         }
@@ -157,8 +156,7 @@ public class ScalableFloat
     {
         m_scale_interface = scale;
 
-        m_update_index = m_scale_interface.GetUpdateIndex();
-        ValueEvaluated = m_scale_interface.Evaluate(ValueFloat);
+        Reevaluate();
     }
 
     public iScale GetScale()

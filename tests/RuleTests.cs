@@ -84,6 +84,12 @@ public class RuleTests
 		v.remove(x => x > 7);
 		Assert.Equal(1, v.size);
 		Assert.Equal(8, v.at(0));
+		var names = new cVector<string>();
+		names.push_back("a");
+		names.push_back("b");
+		names.remove("c");
+		Assert.Equal(2, names.size);
+		Assert.True(new cVector<int>(new cVector<int>()).isEmpty());
 	}
 
 	[Fact]
@@ -105,13 +111,42 @@ public class RuleTests
 		health.Value = 50;
 		health.SetScale(range);
 		Assert.Equal(100, health.Value);
-		range.Calculate(0.5f);
+		Assert.Equal(150, range.Calculate(0.5f));
 		Assert.Equal(150, health.Value);
 		range.Add(new AnimationCurveClaculatorMul(new AnimationCurve(new Keyframe(0, 2), new Keyframe(1, 2)), 0));
 		range.Calculate(1f);
 		Assert.Equal(400, health.Value);
 		Assert.Equal(50, health.GetBaseValue());
 		Assert.Equal(new[] { "0>50", "50>100", "100>150", "150>400" }, changes);
+
+		var agility = new IntScalableRange { MinValue = 100, MaxValue = 200 };
+		var turn = new ScalableFloat();
+		var turns = new List<string>();
+		turn.OnValueChange += (o, n) => turns.Add(o + ">" + n);
+		turn.SetScale(agility);
+		agility.Calculate(0.5f);
+		Assert.Equal(150f, turn.Value);
+		Assert.Equal(new[] { "0>100", "100>150" }, turns);
+	}
+
+	[Fact]
+	public void ScaleChainsForwardAndKeepTheirHeadWhenItIsRemoved()
+	{
+		var doubled = new AnimationCurveClaculatorMul(new AnimationCurve(new Keyframe(0, 2), new Keyframe(1, 2)), 0);
+		Assert.Equal(20, doubled.forward().Evaluate(10));
+		Assert.Equal(20f, doubled.forward().Evaluate(10f));
+
+		var head = new iScale();
+		var armor = new IntScalableRange { MinValue = 100, MaxValue = 200 };
+		head.Add(doubled);
+		head.Add(armor);
+		Assert.Same(doubled, head.Remove());
+		var health = new ScalableInt { Value = 1 };
+		health.SetScale(doubled);
+		Assert.Equal(100, health.Value);
+		armor.Calculate(0.5f);
+		Assert.Equal(150, health.Value);
+		Assert.Null(new iScale().Remove());
 	}
 
 	[Fact]
