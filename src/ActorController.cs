@@ -137,7 +137,7 @@ public class ActorController : iActor
             SingletonController<StateController>.Instance.OnStateChange -= onGameStart;
         });
 
-        HealthComponent.OnKillDelegate += OnKill;
+        if (HealthComponent != null) { HealthComponent.OnKillDelegate += OnKill; }
         // Handled as a NewGame transition so the actor starts from its start pose before any state
         // event arrives.
         onGameStart(0, GameStates.kStateNone, GameStates.kStateNewGame);
@@ -372,7 +372,7 @@ public class ActorController : iActor
         {
             // In absolute mode, true while the target differs from the heading; in relative mode,
             // true while a turn direction is set.
-            return Mathf.Abs(m_move_angle - m_rotation) > float.Epsilon;
+            return Mathf.Abs(Mathf.DeltaAngle(m_rotation, m_move_angle)) > float.Epsilon;
         }
         else
         {

@@ -19,7 +19,7 @@ public class ActorEnemyDebreeHandler : iDebreeHandler
     {
 		if (o.layer == GameScripts.CollectablesCollisionMask)
 		{
-            int xp_drop = m_diff.GetXpDrop();
+            int xp_drop = m_diff != null ? m_diff.GetXpDrop() : 0;
             if (xp_drop > 0)
             {
                 Object ret = base.HandleNewDebree(o, position, rotation);

@@ -32,7 +32,7 @@ public class ActorHealthComponent : MonoBehaviour
     public void SetHealth(int h, bool call_delegates=false)
     {
         int max_value = MaxHealth.Value;
-        //value 0 instantly kills us
+        //value 0 or less instantly kills us
 		if (h > max_value)
         {
 			bool was_full = (Health == max_value);
@@ -41,7 +41,7 @@ public class ActorHealthComponent : MonoBehaviour
                 OnRegenHealth(true);
             enabled = true;
             return;
-        } else if (h == 0)//we should die
+        } else if (h <= 0)//we should die
         {
             if (Health == 0)//already dead
                 return;

@@ -1,6 +1,6 @@
 /*
  * Instance finds or creates a T lazily. Awake keeps the object across scene loads, claims the
- * instance if it is free, and otherwise destroys its own object at once.
+ * instance if it is free or already its own, and otherwise destroys its own object at once.
  */
 using UnityEngine;
 
@@ -32,7 +32,7 @@ public class CustomUnitySingletonPersistent<T> : MonoBehaviour where T : Compone
 	{
 		DontDestroyOnLoad(gameObject);
 		
-		if(_instance == null)
+		if(_instance == null || _instance == this)
 		{
 			_instance = this as T;
 			// Runs only for the first claimer.

@@ -10,7 +10,7 @@ public static class GameObjectExtension
 	
 	public static GameObject[] FindGameObjectsWithLayer (string LayerName)
 	{
-		// An unknown layer name gives -1, which matches no object, so the result is null.
+		// An unknown layer name gives -1, which matches no object, so the result is empty.
 		return FindGameObjectsWithLayer (LayerMask.NameToLayer (LayerName));
 	}
 	
@@ -27,8 +27,8 @@ public static class GameObjectExtension
 		}
 		if (goList.Count == 0)
 		{
-			// No match returns null, not an empty array.
-			return null;
+			// No match returns an empty array, which callers loop over.
+			return new GameObject[0];
 		}
 		return goList.ToArray();
 	}

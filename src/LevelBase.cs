@@ -150,8 +150,8 @@ public class LevelBase : MonoBehaviour
             return false;
 
         FormationDescriptor fd = f.GetComponent<FormationDescriptor>();
-        int total = 0;
-        for (int i = 0, j = enemy_list.size - 1; j >= 0 && i < formation_size; j--)
+        int total = 0, i = 0;
+        for (int j = enemy_list.size - 1; j >= 0 && i < formation_size; j--)
         {
             DifficultyDescriptor dd = enemy_list.at(j).GetComponent<DifficultyDescriptor>();
             for (int k = 0; k < fd.AllowedTypes.Length; k++)
@@ -166,7 +166,7 @@ public class LevelBase : MonoBehaviour
             }
         }
 
-        if (total <= m_modified_max_encounter_points)
+        if (i == formation_size && total <= m_modified_max_encounter_points)
             return true;
         else
             return false;

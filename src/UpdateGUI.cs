@@ -160,7 +160,7 @@ public class UpdateGUI : MonoBehaviour {
         {
 			IGM.PlayReverse();
         }
-		IsIGMOpen = true;
+		IsIGMOpen = vs;
 		ResetButtonStates();
 		PlayerPrefs.Save();
 	}	

@@ -109,6 +109,21 @@ public class ProgressJobTests
 	}
 
 	[Fact]
+	public void AMenuTheGameClosesLeavesThePauseButtonWorking()
+	{
+		using (var game = new InGame("tutorial", 1))
+		{
+			game.Do("run 2; click Play; run 90");
+			Scenes.Gui.SetIGMVisibleWithPause(true);
+			game.Do("run 8");
+			Scenes.Gui.SetIGMVisibleWithPause(false);
+			game.Do("run 8; click Pause; run 1");
+			Assert.True(TimeExtension.isPaused);
+			Assert.True(Scenes.Gui.IsIGMOpen);
+		}
+	}
+
+	[Fact]
 	public void PauseStopsTheGameAndSlidersSetTheVolumes()
 	{
 		var run = new GameRun(GameRun.ToFirstLevel + "; click Pause; status; run 20; status; slide VolumeBGM 0.25; slide VolumeSFX 0.5; "

@@ -150,6 +150,64 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void APersistentSingletonLookedUpBeforeItsAwakeKeepsItsObject()
+	{
+		Engine.Reset();
+		AdManager found = null;
+		Engine.RegisterScene("Ads", () =>
+		{
+			new GameObject("Ads").AddComponent<AdManager>();
+			found = CustomUnitySingletonPersistent<AdManager>.Instance;
+		});
+		Engine.LoadScene("Ads");
+		Assert.True(found != null);
+		Assert.Same(found, CustomUnitySingletonPersistent<AdManager>.Instance);
+	}
+
+	[Fact]
+	public void InputWithoutItsActorSwitchesItselfOff()
+	{
+		NewStateController();
+		InputController input = new GameObject("Input").AddComponent<InputController>();
+		Engine.Step();
+		Assert.False(input.enabled);
+	}
+
+	[Fact]
+	public void ActorsStartWithoutHealthAndFinishATurnAcrossZero()
+	{
+		using (var game = new InGame("tutorial", 1))
+		{
+			game.Do("run 2; click Play; run 90");
+			GameObject glider = new GameObject("Glider");
+			glider.AddComponent<BoxCollider2D>();
+			glider.AddComponent<ActorController>();
+			game.Do("run 1");
+			Assert.DoesNotContain("Exception", game.Output.ToString());
+
+			InputController.Instance.enabled = false;
+			PlayerActorController player = game.Player;
+			player.SetRotation(350f);
+			player.MoveToAngle(20f, true);
+			Assert.True(game.RunUntil(() => !player.IsTurning(), 50));
+			Assert.Equal(10f, player.GetRotation(), 3);
+		}
+	}
+
+	[Fact]
+	public void AWaveThatNoFormationTakesSpawnsSingly()
+	{
+		using (var game = new InGame("tutorial", 1))
+		{
+			foreach (GameObject formation in AIController.Instance.AllFormations)
+				formation.GetComponent<FormationDescriptor>().AllowedTypes = new[] { FormationType.kStandardLeftIdle };
+			var play = System.Threading.Tasks.Task.Run(() => game.Do("run 2; click Play; run 90"));
+			Assert.True(play.Wait(10000), "the wave is planned");
+			Assert.True(game.RunUntil(() => InGame.All<EnemyAI>().Length > 0, 100));
+		}
+	}
+
+	[Fact]
 	public void HealthTakesHitsRegeneratesAndKillsOnce()
 	{
 		Engine.Reset();
