@@ -63,12 +63,12 @@ public class AIController : SingletonController<AIController>
         m_arrow_system.UpdateAll();
     }
 
-    void OnPreResetGame(uint Sesstion, GameStates old_state, GameStates new_state)
+    void OnPreResetGame(uint Session, GameStates old_state, GameStates new_state)
     {
         iEnemyCount = 0;
 
         // Remove all previous
-        List<GameObject> to_delete = RefreshTarget(Sesstion != 0);
+        List<GameObject> to_delete = RefreshTarget(Session != 0);
         iEnemyCount = 0; // NOw on onNewEnemy we keep track of the enemy counts
 
 
@@ -91,7 +91,7 @@ public class AIController : SingletonController<AIController>
         }
     }
 
-    void OnResetGame(uint Sesstion, GameStates old_state, GameStates new_state)
+    void OnResetGame(uint Session, GameStates old_state, GameStates new_state)
     {
         m_arrow_system.Clean();
 

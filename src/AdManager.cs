@@ -5,7 +5,7 @@ public class AdManager : CustomUnitySingletonPersistent<AdManager> {
 	public string IOSInterstitialUnityId;
 
 	private bool IsInterstisialsAdReady = false;
-	private bool DealyedInterstisialsAd = false;
+	private bool DelayedInterstisialsAd = false;
 
 	/// <summary>
 	/// Method to invoke on ad close 
@@ -15,8 +15,8 @@ public class AdManager : CustomUnitySingletonPersistent<AdManager> {
 
 	private void OnInterstisialsLoaded() {
 		IsInterstisialsAdReady = true;
-		if (DealyedInterstisialsAd) {
-			DealyedInterstisialsAd = false;
+		if (DelayedInterstisialsAd) {
+			DelayedInterstisialsAd = false;
 			GoogleMobileAd.ShowInterstitialAd();
 		}
 	}
@@ -51,7 +51,7 @@ public class AdManager : CustomUnitySingletonPersistent<AdManager> {
 			GoogleMobileAd.Init(  AndroidInterstitialUnityId,  IOSInterstitialUnityId );
 		}
 
-		GoogleMobileAd.SetGender(  GoogleGenger.Male);
+		GoogleMobileAd.SetGender(  GoogleGender.Male);
 
 
 		if (SingletonController<BundleData>.Instance.IsDevelopment) {			
@@ -78,7 +78,7 @@ public class AdManager : CustomUnitySingletonPersistent<AdManager> {
 				GoogleMobileAd.ShowInterstitialAd();
 				return true;
 			} else {
-				DealyedInterstisialsAd = delay_add;
+				DelayedInterstisialsAd = delay_add;
 			}
 		}
 		else {

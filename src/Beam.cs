@@ -9,9 +9,9 @@ public class Beam : WeaponProjectile
         this.PerformUpdate(TimeExtension.gameDelta);
     }
 
-    public override void SetupProjectile(WeaponController fire_weapon, Vector3 position, float roation)
+    public override void SetupProjectile(WeaponController fire_weapon, Vector3 position, float rotation)
     {
-        base.SetupProjectile(fire_weapon, position, roation);
+        base.SetupProjectile(fire_weapon, position, rotation);
 
         GameObject target = fire_weapon.GetTarget();
         Vector3 targetPos = target.transform.position;

@@ -16,12 +16,12 @@ public class Bomb : WeaponProjectile
         base.PerformUpdate(delta_time);
     }
 
-    public override void SetupProjectile(WeaponController fire_weapon, Vector3 position, float roation)
+    public override void SetupProjectile(WeaponController fire_weapon, Vector3 position, float rotation)
     {
-        base.SetupProjectile(fire_weapon, position, roation);
+        base.SetupProjectile(fire_weapon, position, rotation);
         
         this.gameObject.transform.position = position;
-        this.gameObject.transform.rotation = Quaternion.Euler(0.0f, 0.0f, roation);
+        this.gameObject.transform.rotation = Quaternion.Euler(0.0f, 0.0f, rotation);
 
         Debug.LogError("ToDo");
     }

@@ -22,9 +22,9 @@ public class Bullet : WeaponProjectile
         this.gameObject.transform.position = m_position;
     }
 
-    public override void SetupProjectile(WeaponController fire_weapon, Vector3 position, float roation)
+    public override void SetupProjectile(WeaponController fire_weapon, Vector3 position, float rotation)
     {
-        base.SetupProjectile(fire_weapon, position, roation);
+        base.SetupProjectile(fire_weapon, position, rotation);
 
         m_position = position;
         GameObject target = fire_weapon.GetTarget();

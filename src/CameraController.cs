@@ -74,10 +74,10 @@ public class CameraController : MonoBehaviour
 		float vert_extent = Camera.main.orthographicSize;
 		float horz_extent = Camera.main.aspect * vert_extent;
 		
-		BoxCollider2D controllder = gameObject.GetComponent<BoxCollider2D>();		
-		if(controllder != null)
+		BoxCollider2D view_collider = gameObject.GetComponent<BoxCollider2D>();		
+		if(view_collider != null)
 		{
-			controllder.size = new Vector2(horz_extent, vert_extent) * 2;
+			view_collider.size = new Vector2(horz_extent, vert_extent) * 2;
 		}
 
 		dli.init(ref OnEnterView);

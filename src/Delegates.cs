@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class GameObjectDelegate
 {
 	public delegate void tMethod();
-	public Dictionary<GameObject,tMethod> m_objecst = new Dictionary<GameObject, tMethod>();
+	public Dictionary<GameObject,tMethod> m_objects = new Dictionary<GameObject, tMethod>();
 
 	public void Register<C>(C arg, tMethod minf) where C : class
 	{	
@@ -19,25 +19,25 @@ public class GameObjectDelegate
 	public void Register(GameObject o, tMethod minf)
 	{
 		tMethod m_old;
-		if(m_objecst.TryGetValue(o,out m_old))
+		if(m_objects.TryGetValue(o,out m_old))
 		{
 			m_old +=minf;
-			m_objecst[o] = m_old;
+			m_objects[o] = m_old;
 		}
 		else
 		{
 			m_old +=minf;
-			m_objecst[o] = m_old;
+			m_objects[o] = m_old;
 		}
 	}
 
 	public void Clean(GameObject o)
 	{		
 		tMethod m_outf;
-		if(m_objecst.TryGetValue(o,out m_outf))
+		if(m_objects.TryGetValue(o,out m_outf))
 		{
 			m_outf();
-			m_objecst.Remove(o);
+			m_objects.Remove(o);
 		}
 	}
 }

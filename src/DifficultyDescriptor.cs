@@ -27,18 +27,18 @@ public class DifficultyDescriptor : MonoBehaviour
 
     public void AssignDifficulty(float d)
     {
-        AssignDifficultyNormalized(NormalizeDiificulty(d));
+        AssignDifficultyNormalized(NormalizeDifficulty(d));
     }
 
-    public float NormalizeDiificulty(float d)
+    public float NormalizeDifficulty(float d)
     {
         return (d - MinDifficultyLevel) / (MaxDifficultyLevel - MinDifficultyLevel);
     }
 
     private bool AssignWeaponDiff(WeaponController wc, float d)
     {
-        wc.DamageMultiplier.SetScale(new AnimationCurveClaculatorMul(SingletonController<PlayerStats>.Instance.DamageModifier.Multiplier, d));
-        wc.DamageModifier.SetScale(new AnimationCurveClaculatorAdd(SingletonController<PlayerStats>.Instance.DamageModifier.Modifier, d));
+        wc.DamageMultiplier.SetScale(new AnimationCurveCalculatorMul(SingletonController<PlayerStats>.Instance.DamageModifier.Multiplier, d));
+        wc.DamageModifier.SetScale(new AnimationCurveCalculatorAdd(SingletonController<PlayerStats>.Instance.DamageModifier.Modifier, d));
 
         return true;
     }
@@ -50,7 +50,7 @@ public class DifficultyDescriptor : MonoBehaviour
         ActorHealthComponent ahc = this.gameObject.GetComponent<ActorHealthComponent>();
         if (ahc != null)
         {
-            ahc.MaxHealth.SetScale(new DifficultyClaculator(SingletonController<PlayerStats>.Instance.HealthModifier, d));
+            ahc.MaxHealth.SetScale(new DifficultyCalculator(SingletonController<PlayerStats>.Instance.HealthModifier, d));
             ahc.SetFullHealth();
         }
 
@@ -111,7 +111,7 @@ public class DifficultyDescriptor : MonoBehaviour
 
     public int CalculatePopulation(float d)
     {
-        float nd = NormalizeDiificulty(d);
+        float nd = NormalizeDifficulty(d);
         
         return SingletonController<PlayerStats>.Instance.PopulationModifier.Calculate(nd, Population);
     }

@@ -18,7 +18,7 @@ public class LevelBase : MonoBehaviour
 
     public GameObject XpDrop;
 
-    cVector<FormationDescriptor> m_spawn_oder_formations;
+    cVector<FormationDescriptor> m_spawn_order_formations;
     cVector<GameObject> m_spawn_order_enemy_list;
     float m_current_difficulty;
     float m_current_difficulty_normalized;
@@ -172,7 +172,7 @@ public class LevelBase : MonoBehaviour
             return false;
     }
 
-    private GameObject FindSiutableFormation(cVector<GameObject> enemy_list)
+    private GameObject FindSuitableFormation(cVector<GameObject> enemy_list)
     {
         GameObject ret = null;
         int index = -1;
@@ -252,7 +252,7 @@ public class LevelBase : MonoBehaviour
 
         cVector<GameObject> tmp_spawn_order_enemy_list = new cVector<GameObject>();
         m_spawn_order_enemy_list = new cVector<GameObject>();
-        m_spawn_oder_formations = new cVector<FormationDescriptor>();
+        m_spawn_order_formations = new cVector<FormationDescriptor>();
 
         foreach (var i in m_wave_objects)
         {
@@ -261,11 +261,11 @@ public class LevelBase : MonoBehaviour
 
         while (tmp_spawn_order_enemy_list.size > 0)
         {
-            GameObject formation = FindSiutableFormation(tmp_spawn_order_enemy_list);
+            GameObject formation = FindSuitableFormation(tmp_spawn_order_enemy_list);
             if (formation != null)
             {
                 FormationDescriptor fd = formation.GetComponent<FormationDescriptor>();
-                m_spawn_oder_formations.push_back(fd);
+                m_spawn_order_formations.push_back(fd);
                 AssignEnemyWithFormations(fd, tmp_spawn_order_enemy_list);
             }
             else
@@ -275,7 +275,7 @@ public class LevelBase : MonoBehaviour
             }
         }
 
-        m_spawn_oder_formations.reverse();
+        m_spawn_order_formations.reverse();
         m_spawn_order_enemy_list.reverse();
         
         m_formations = null;
@@ -388,11 +388,11 @@ public class LevelBase : MonoBehaviour
 
     private void SelectObjectToSpawn()
     {
-        if(m_spawn_oder_formations.size > 0)
+        if(m_spawn_order_formations.size > 0)
         {
             if(m_current_points == 0)
             {
-                m_current_points += SingletonController<AIController>.Instance.SpawnEnemyWithFormation(this, m_spawn_oder_formations.pop_back(), m_spawn_order_enemy_list);
+                m_current_points += SingletonController<AIController>.Instance.SpawnEnemyWithFormation(this, m_spawn_order_formations.pop_back(), m_spawn_order_enemy_list);
             }
         }
         else if(m_spawn_order_enemy_list.size > 0 && m_current_points < m_modified_max_encounter_points)

@@ -33,7 +33,7 @@ public class WeaponProjectile : MonoBehaviour {
         m_damage_modifier = b;
     }
 
-    public virtual void SetupProjectile(WeaponController fire_weapon, Vector3 position, float roation)
+    public virtual void SetupProjectile(WeaponController fire_weapon, Vector3 position, float rotation)
     {
         m_owner = fire_weapon.GetParent();
         m_player_id = fire_weapon.GetParent().iPlayerId;

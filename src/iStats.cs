@@ -205,12 +205,12 @@ public class DifficultyModifier
     }
 }
 
-public class AnimationCurveClaculatorMul : iScale
+public class AnimationCurveCalculatorMul : iScale
 {
     protected float m_where;
     protected AnimationCurve m_modif;
 
-    public AnimationCurveClaculatorMul(AnimationCurve m, float f)
+    public AnimationCurveCalculatorMul(AnimationCurve m, float f)
     {
         m_modif = m;
         m_where = f;
@@ -230,12 +230,12 @@ public class AnimationCurveClaculatorMul : iScale
     }
 }
 
-public class AnimationCurveClaculatorAdd : iScale
+public class AnimationCurveCalculatorAdd : iScale
 {
     protected float m_where;
     protected AnimationCurve m_modif;
 
-    public AnimationCurveClaculatorAdd(AnimationCurve m, float f)
+    public AnimationCurveCalculatorAdd(AnimationCurve m, float f)
     {
         m_modif = m;
         m_where = f;
@@ -255,12 +255,12 @@ public class AnimationCurveClaculatorAdd : iScale
     }
 }
 
-public class DifficultyClaculator : iScale
+public class DifficultyCalculator : iScale
 {
     private float m_where;
     private DifficultyModifier m_modif;
 
-    public DifficultyClaculator(DifficultyModifier m, float f)
+    public DifficultyCalculator(DifficultyModifier m, float f)
     {
         m_modif = m;
         m_where = f; 

@@ -113,7 +113,7 @@ public class RuleTests
 		Assert.Equal(100, health.Value);
 		Assert.Equal(150, range.Calculate(0.5f));
 		Assert.Equal(150, health.Value);
-		range.Add(new AnimationCurveClaculatorMul(new AnimationCurve(new Keyframe(0, 2), new Keyframe(1, 2)), 0));
+		range.Add(new AnimationCurveCalculatorMul(new AnimationCurve(new Keyframe(0, 2), new Keyframe(1, 2)), 0));
 		range.Calculate(1f);
 		Assert.Equal(400, health.Value);
 		Assert.Equal(50, health.GetBaseValue());
@@ -132,7 +132,7 @@ public class RuleTests
 	[Fact]
 	public void ScaleChainsForwardAndKeepTheirHeadWhenItIsRemoved()
 	{
-		var doubled = new AnimationCurveClaculatorMul(new AnimationCurve(new Keyframe(0, 2), new Keyframe(1, 2)), 0);
+		var doubled = new AnimationCurveCalculatorMul(new AnimationCurve(new Keyframe(0, 2), new Keyframe(1, 2)), 0);
 		Assert.Equal(20, doubled.forward().Evaluate(10));
 		Assert.Equal(20f, doubled.forward().Evaluate(10f));
 

@@ -70,7 +70,7 @@ public static class GoogleMobileAd
 		InterstisialUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? iosUnitId : androidUnitId;
 	}
 
-	public static void SetGender(GoogleGenger gender) { }
+	public static void SetGender(GoogleGender gender) { }
 	public static void AddTestDevice(string deviceId) { }
 
 	public static void LoadInterstitialAd()

@@ -3,7 +3,7 @@
  */
 using UnityEngine;
 
-public enum GoogleGenger
+public enum GoogleGender
 {
 	Unknown = 2,
 	Male = 1,
