@@ -15,7 +15,7 @@ public class ActorParticleEmitterController : MonoBehaviour
 
         m_hc = gameObject.FindComponentUp<ActorHealthComponent>();
         m_hc.OnHitDelegate += OnHitDelegate;
-        m_hc.OnRegenHealth += tOnRegenHealth;
+        m_hc.OnRegenHealth += OnRegenHealth;
     }
 
     public void OnHitDelegate(ActorController by_unit, int damage, Vector3 wp)
@@ -23,7 +23,7 @@ public class ActorParticleEmitterController : MonoBehaviour
         CalculateParticlecount();
     }
 
-    public void tOnRegenHealth(bool is_full)
+    public void OnRegenHealth(bool is_full)
     {
         CalculateParticlecount();
     }

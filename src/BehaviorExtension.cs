@@ -38,16 +38,16 @@ public static class BehaviorExtension
 
 	public static Material GetFirstMaterial(this GameObject t)
 	{
-		var m2d = t.GetComponent<MeshRenderer>();
-		if(m2d != null)
+		var mesh = t.GetComponent<MeshRenderer>();
+		if(mesh != null)
 		{
-			return m2d.material;
+			return mesh.material;
 		}
 
-		var m = t.GetComponent<SpriteRenderer>();
-		if(m != null)
+		var sprite = t.GetComponent<SpriteRenderer>();
+		if(sprite != null)
 		{
-			return m.material;
+			return sprite.material;
 		}
 
 		return null;
@@ -55,16 +55,16 @@ public static class BehaviorExtension
 
 	public static Material[] GetMaterials(this GameObject t)
 	{
-		var m2d = t.GetComponent<MeshRenderer>();
-		if(m2d != null)
+		var mesh = t.GetComponent<MeshRenderer>();
+		if(mesh != null)
 		{
-			return m2d.materials;
+			return mesh.materials;
 		}
 		
-		var m = t.GetComponent<SpriteRenderer>();
-		if(m != null)
+		var sprite = t.GetComponent<SpriteRenderer>();
+		if(sprite != null)
 		{
-			return m.materials;
+			return sprite.materials;
 		}
 		
 		return null;

@@ -18,25 +18,25 @@ public class GameObjectDelegate
 
 	public void Register(GameObject o, tMethod minf)
 	{
-		tMethod m_old;
-		if(m_objects.TryGetValue(o,out m_old))
+		tMethod registered;
+		if(m_objects.TryGetValue(o,out registered))
 		{
-			m_old +=minf;
-			m_objects[o] = m_old;
+			registered +=minf;
+			m_objects[o] = registered;
 		}
 		else
 		{
-			m_old +=minf;
-			m_objects[o] = m_old;
+			registered +=minf;
+			m_objects[o] = registered;
 		}
 	}
 
 	public void Clean(GameObject o)
 	{		
-		tMethod m_outf;
-		if(m_objects.TryGetValue(o,out m_outf))
+		tMethod cleanup;
+		if(m_objects.TryGetValue(o,out cleanup))
 		{
-			m_outf();
+			cleanup();
 			m_objects.Remove(o);
 		}
 	}
@@ -50,7 +50,7 @@ public class DelegateHandler
 	
 	public DelegateHandler()
 	{
-		Cleanup += foo;		
+		Cleanup += EmptyCleanup;		
 	}
 
 	public void register(tdVoidVoid a, tdVoidVoid b)
@@ -125,7 +125,7 @@ public class DelegateHandler
 					};
 	}
 
-	void foo(){}
+	void EmptyCleanup(){}
 
 }
 

@@ -62,8 +62,8 @@ public class DifficultyDescriptor : MonoBehaviour
 
 
         m_xp_drops = 0;
-        DebreeGenerator[] dbg = this.gameObject.GetComponents<DebreeGenerator>();
-        foreach(DebreeGenerator dg in dbg)
+        DebreeGenerator[] generators = this.gameObject.GetComponents<DebreeGenerator>();
+        foreach(DebreeGenerator dg in generators)
         {
             foreach(GameObject drop in dg.DebreeList)
             {

@@ -111,11 +111,11 @@ public class InputController : SingletonController<InputController>
 	{		
 		m_controlled_actor = null;
 		
-		GameObject[] odds = GameObjectExtension.FindGameObjectsWithLayer( "Actor" );
-		foreach( var go in  odds ) {
-			ActorController ai = go.GetComponent<ActorController>();
-			if(ai != null && ai.iName == iActorName && m_controlled_actor == null ) {
-				m_controlled_actor = ai as PlayerActorController;
+		GameObject[] actors = GameObjectExtension.FindGameObjectsWithLayer( "Actor" );
+		foreach( var go in  actors ) {
+			ActorController actor = go.GetComponent<ActorController>();
+			if(actor != null && actor.iName == iActorName && m_controlled_actor == null ) {
+				m_controlled_actor = actor as PlayerActorController;
 			}
 		}
 

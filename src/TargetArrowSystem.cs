@@ -66,12 +66,12 @@ public class TargetArrowSystem
 
 		for(int i = 0; i < m_objects.size; i++)
 		{
-			var atari = m_objects.at(i);
+			var pair = m_objects.at(i);
 
-			float xd = atari.first.transform.position.x - cam_pos.x;
-			float yd = atari.first.transform.position.y - cam_pos.y;
+			float xd = pair.first.transform.position.x - cam_pos.x;
+			float yd = pair.first.transform.position.y - cam_pos.y;
 
-			var arrow = atari.second;
+			var arrow = pair.second;
 
 			var d = Vector3.Normalize(new Vector3(xd,yd,0));
 			var r = VectorExtensions.GetRotation2D(d);
