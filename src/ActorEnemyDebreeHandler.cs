@@ -4,14 +4,12 @@ public class ActorEnemyDebreeHandler : iDebreeHandler
 {
     private DifficultyDescriptor m_difficulty;
     private ActorController m_controller;
-    private DifficultyDescriptor m_diff;
 
     protected override void Awake()
     {
         base.Awake();
 		m_difficulty = GetComponent<DifficultyDescriptor>();
         m_controller = GetComponent<ActorController>();
-        m_diff = GetComponent<DifficultyDescriptor>();
         dbg.assert(m_controller != null, "Component attached to random stuff!");
     }
 
@@ -19,13 +17,12 @@ public class ActorEnemyDebreeHandler : iDebreeHandler
     {
 		if (o.layer == GameScripts.CollectablesCollisionMask)
 		{
-            int xp_drop = m_diff != null ? m_diff.GetXpDrop() : 0;
+            int xp_drop = m_difficulty != null ? m_difficulty.GetXpDrop() : 0;
             if (xp_drop > 0)
             {
                 Object ret = base.HandleNewDebree(o, position, rotation);
 
-                GameObject TempObj = ret as GameObject;
-                ActorXpCollectable c = TempObj.GetComponent<ActorXpCollectable>();
+                ActorXpCollectable c = (ret as GameObject).GetComponent<ActorXpCollectable>();
 
                 if (c != null && (m_difficulty!=null))
                 {

@@ -109,7 +109,7 @@ public class ActorHealthComponent : MonoBehaviour
 
     public float GetRatio()
     {
-        return (float)Health / (float)MaxHealth.Value;
+        return (float)Health / MaxHealth.Value;
     }
 
     public bool WillDieOnHit(int Damage)

@@ -39,7 +39,7 @@ public class ActorParticleEmitterController : MonoBehaviour
             int max_particles = m_ps.maxParticles;
             float emission_float = (1 - ratio / (MaxHealthRatio - MinHealthRatio)) * max_particles;
             int emission = emission_float.RoundToClampInt(0, max_particles);
-            m_ps.emissionRate = (float)emission;
+            m_ps.emissionRate = emission;
             m_ps.enableEmission = true;
         }
         else

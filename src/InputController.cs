@@ -34,8 +34,8 @@ public class InputController : SingletonController<InputController>
 	bool 			m_end_of_stream_reached = false;
 	uint 			m_active_fixed_frame = 0;
 	int				m_id_counter = 0;
-	uint   			m_random_seed = 0x1e240;
-	int 			m_session_seed = 0x9FBF1;
+	uint   			m_random_seed = 123456;
+	int 			m_session_seed = 654321;
 
 	public ControllSchemes ControllScheme;
 
@@ -255,8 +255,7 @@ public class InputController : SingletonController<InputController>
 	/// <returns>The float between min to max.</returns>
 	public float RandFloat(float min, float max)
 	{
-		var r =  UnityEngine.Random.Range(min, max);
-		return r;
+		return UnityEngine.Random.Range(min, max);
 	}
 
 	/// <summary>
@@ -265,8 +264,7 @@ public class InputController : SingletonController<InputController>
 	/// <returns>The float between 1, -1.</returns>
 	public float RandFloat()
 	{
-		var r =  UnityEngine.Random.Range(-1.0f, 1.0f);
-		return r;
+		return UnityEngine.Random.Range(-1.0f, 1.0f);
 	}
 
 	/// <summary>

@@ -8,7 +8,7 @@ public static class NumberExtension
 {
 	public static int key(this char v, int other)
 	{
-		return key((int)v, (int)other);
+		return key((int)v, other);
 	}	
 	
 	public static int Abs(this int v)

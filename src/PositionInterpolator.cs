@@ -79,7 +79,7 @@ public class PositionInterpolator
 		m_timer = 0;
 		if(Time.deltaTime > float.Epsilon)
 		{
-			float rapport = ((float)TimeExtension.gameDeltaFixed)/((float)Time.deltaTime);
+			float rapport = TimeExtension.gameDeltaFixed/Time.deltaTime;
 			
 			m_time_step =1.0f/NumberExtension.RoundToClampInt(rapport,1,10);
 		}

@@ -9,11 +9,11 @@ public class PressedPause : MonoBehaviour {
 	
 	public void SetSpriteLevelUp(){
 		gameObject.GetComponent<UISprite>().spriteName = "ic_level_up";
-		((TweenColor)gameObject.GetComponent<TweenColor>()).enabled = true;
+		gameObject.GetComponent<TweenColor>().enabled = true;
 	}
 	
 	public void SetSpritePause(){
-		((TweenColor)gameObject.GetComponent<TweenColor>()).enabled = false;	
+		gameObject.GetComponent<TweenColor>().enabled = false;	
 		gameObject.GetComponent<UISprite>().spriteName = "ic_pause";
 		gameObject.GetComponent<UISprite>().color = Color.white;
 	}

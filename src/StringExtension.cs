@@ -6,7 +6,7 @@ using System;
 
 public static class StringExtension
 {
-	public static bool TryParse<T>(this String value, out T newValue, [System.Runtime.InteropServices.Optional] T defaultValue) where T : struct, IConvertible
+	public static bool TryParse<T>(this String value, out T newValue, T defaultValue = default(T)) where T : struct, IConvertible
 	{
 		newValue = defaultValue;
 		try

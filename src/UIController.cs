@@ -237,7 +237,7 @@ public class UIController : SingletonController<UIController>
 		else
 		{
 			int new_xp = new_value - m_xp_min;
-			float t = ((float)new_xp)/((float)diff);
+			float t = (float)new_xp/diff;
 			m_controll_script.BarXP.value = t;
 			m_controll_script.MenuBarXP.value = t;
 			m_controll_script.MenuCurrentXP.text = new_value.ToString() + "/" + m_xp_max.ToString();

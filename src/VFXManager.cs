@@ -49,8 +49,7 @@ public class VFXManager : SingletonController<VFXManager> {
 	{
 		if(prefab !=null)
 		{
-			GameObject obj = StateController.CreateNoOffset(prefab,position + prefab.transform.position,prefab.transform.rotation) as GameObject;
-			return obj;
+			return StateController.CreateNoOffset(prefab,position + prefab.transform.position,prefab.transform.rotation) as GameObject;
 		}
 		return null;
 	}
@@ -59,8 +58,7 @@ public class VFXManager : SingletonController<VFXManager> {
 	{
 		if(prefab !=null)
 		{
-			GameObject obj = StateController.CreateNoOffset(prefab,position + prefab.transform.position,rot*prefab.transform.rotation) as GameObject;
-			return obj;
+			return StateController.CreateNoOffset(prefab,position + prefab.transform.position,rot*prefab.transform.rotation) as GameObject;
 		}
 		return null;
 	}
