@@ -47,7 +47,7 @@ public class AnimBase : MonoBehaviour
         }
     }
 
-    void OnDissable()
+    void OnDisable()
     {
     }
 

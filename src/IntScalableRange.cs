@@ -25,7 +25,7 @@ public class IntScalableRange : iScale
 	}
 
 	public override int Evaluate(int old_value)	{
-		return base.Evaluate((int)Mathf.Clamp(Mathf.RoundToInt(m_cache_value) + MinValue, MinValue, MaxValue) );
+		return base.Evaluate(Mathf.Clamp(Mathf.RoundToInt(m_cache_value) + MinValue, MinValue, MaxValue) );
 	}
 	public override float Evaluate(float old_value)	{
 		var r = m_cache_value + MinValue;
