@@ -74,8 +74,8 @@ public class AIController : SingletonController<AIController>
 
         if (new_state == GameStates.kStateLoadNextLevel)
         {
-            GameObject[] Layers = GameObjectExtension.FindGameObjectsWithLayer("Actor");
-            foreach (GameObject o in Layers)
+            GameObject[] actors = GameObjectExtension.FindGameObjectsWithLayer("Actor");
+            foreach (GameObject o in actors)
             {
                 if (to_delete.Contains(o))
                 {
@@ -106,8 +106,8 @@ public class AIController : SingletonController<AIController>
         m_target = null;
         List<GameObject> to_delete = new List<GameObject>();
 
-        GameObject[] ActorsLayer = GameObjectExtension.FindGameObjectsWithLayer("Actor");
-        foreach (GameObject o in ActorsLayer)
+        GameObject[] actors = GameObjectExtension.FindGameObjectsWithLayer("Actor");
+        foreach (GameObject o in actors)
         {
             ActorController controller = o.GetComponent<ActorController>();
             if (controller != null)

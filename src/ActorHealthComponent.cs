@@ -70,20 +70,20 @@ public class ActorHealthComponent : MonoBehaviour
         }
     }
 
-    public void Regenerate(int ammount)
+    public void Regenerate(int amount)
     {
-        int m_max = MaxHealth.Value;
-        if (Health < m_max)
+        int max_value = MaxHealth.Value;
+        if (Health < max_value)
         {
-            Health += ammount;
-            if (Health >= m_max)
+            Health += amount;
+            if (Health >= max_value)
             {
-                Health = m_max;
+                Health = max_value;
                 OnRegenHealth(true);
             } else
                 OnRegenHealth(false);
         } else
-            Health = m_max;
+            Health = max_value;
     }
 
     public void HitObject(int Damage, ActorController by_unit, Vector3 wp)//hit us by a value

@@ -81,8 +81,7 @@ public class EnviromentController : MonoBehaviour
 
     void LoadScrollers()
     {
-        ScrollingController[] newArray = this.gameObject.GetComponents<ScrollingController>();
-        m_scrollers = newArray;
+        m_scrollers = this.gameObject.GetComponents<ScrollingController>();
     }
 
     public void StartGame(uint Session, GameStates old_state, GameStates new_state)

@@ -75,7 +75,7 @@ public class LocalPropertyController : MonoBehaviour {
 		SetFloat+=FakeSetFloat;
 	}
 	
-	void FakeSetFloat(float fks)
+	void FakeSetFloat(float f)
 	{
 		dbg.assert(false,"Property is not float");
 	}

@@ -34,7 +34,7 @@ public class PlayerActorController : ActorController
             GameObject target = null;
 
             // first shot might ignore the active flag
-            bool t_current_weapon = WeaponsActive;
+            bool weapons_were_active = WeaponsActive;
             WeaponsActive = true;
 
             foreach (WeaponController wcontroller in m_weapon_controllers)
@@ -53,7 +53,7 @@ public class PlayerActorController : ActorController
                 }
             }
 
-            WeaponsActive = t_current_weapon;
+            WeaponsActive = weapons_were_active;
 
             // adjust player towards weapon active target
             if (target != null && !IsTurning())
@@ -65,14 +65,12 @@ public class PlayerActorController : ActorController
 
     public bool isShooting()
     {
-        bool t_current_weapon = WeaponsActive;
-
         foreach (WeaponController wcontroller in m_weapon_controllers)
         {
             GameObject weapon_target = wcontroller.GetTarget();
             if (weapon_target != null)
             {
-                return t_current_weapon;
+                return WeaponsActive;
             }
         }
 
