@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Rules the jobs rest on, run in this process on the engine stand-in.</summary>
+/// <summary>Rules the game rests on, run in this process on the engine stand-in.</summary>
 [Collection("engine")]
 public class RuleTests
 {

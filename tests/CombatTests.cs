@@ -2,9 +2,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 5, 6, 7 and 11 in the example's Game scene, and the rules they rest on.</summary>
+/// <summary>Combat, XP, losing, and the camera and view in the example's Game scene, and the rules
+/// they rest on.</summary>
 [Collection("engine")]
-public class CombatJobTests
+public class CombatTests
 {
 	const string Play = "run 2; click Play; run 90";
 

@@ -2,9 +2,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 8, 9, 10 and 12, and the rules they rest on.</summary>
+/// <summary>Progression, saved progress, pause and settings, ads and analytics, and the rules they
+/// rest on.</summary>
 [Collection("engine")]
-public class ProgressJobTests
+public class ProgressTests
 {
 	[Fact]
 	public void XpLevelsUpAndPointsBuyUpgradesThatScaleThePlayer()

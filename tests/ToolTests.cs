@@ -3,9 +3,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 13, 14, 15 and 16, and the rules they rest on.</summary>
+/// <summary>Input recording and replay, the debug log, animations and effects, scene helpers, and
+/// the rules they rest on.</summary>
 [Collection("engine")]
-public class ToolJobTests
+public class ToolTests
 {
 	const string Flight = "run 30; click Play; run 2; click ArrowUp; click ArrowDown; click Target; run 90; "
 		+ "touch 100 400; run 20; status; touch 700 240; run 100; status; release; touch 100 50; run 30; release; run 50; status";

@@ -1,8 +1,9 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Jobs 1, 2, 3 and 4, played through the example program.</summary>
-public class StartJobTests
+/// <summary>Start-up, the tutorial, the level cycle and flying, played through the example
+/// program.</summary>
+public class StartTests
 {
 	[Fact]
 	public void StartUpLoadsTheGameAndFliesOnAutopilot()
