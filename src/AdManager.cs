@@ -71,14 +71,14 @@ public class AdManager : CustomUnitySingletonPersistent<AdManager> {
 		return IsInterstisialsAdReady;
 	}
 
-	public bool ShowInterstitialAd (bool delay_add = false) {
+	public bool ShowInterstitialAd (bool delay_ad = false) {
 		if( SingletonController<BundleData>.Instance.UseAds ) {
 			if( IsInterstisialsAdReady ) {
 				AnalyticsManager.sendEventHit("Ads", "Opened");
 				GoogleMobileAd.ShowInterstitialAd();
 				return true;
 			} else {
-				DelayedInterstisialsAd = delay_add;
+				DelayedInterstisialsAd = delay_ad;
 			}
 		}
 		else {

@@ -145,18 +145,18 @@ public class UIController : SingletonController<UIController>
 	void OutcomeComplete(bool supress_ads)
 	{
 		m_ads_metrics++;
-		bool show_add_complete = false;
+		bool ad_shown = false;
 		if(m_ads_metrics >= LevelsUntilAdsAreShown && !supress_ads)
 		{
 			m_ads_metrics = 0;
 			bool do_ad = InputController.Instance.RollDice(AdsProbabily,100);
 			if(do_ad)
 			{
-				show_add_complete = CustomUnitySingletonPersistent<AdManager>.Instance.ShowInterstitialAd(false);
+				ad_shown = CustomUnitySingletonPersistent<AdManager>.Instance.ShowInterstitialAd(false);
 			}
 		}
 
-		if(!show_add_complete)
+		if(!ad_shown)
 		{
 			SingletonController<GameController>.Instance.TerminateLevel(false);
 		}

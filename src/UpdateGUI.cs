@@ -127,13 +127,13 @@ public class UpdateGUI : MonoBehaviour {
     
     bool m_supress_ads;
 
-	public void SetStoryAndStart(string args, bool supress_ads = false)
+	public void SetStoryAndStart(string story, bool supress_ads = false)
 	{
         Storyboard.gameObject.GetComponent<TweenAlpha>().ResetToBeginning();
         StoryboardText.gameObject.GetComponent<TweenPosition>().ResetToBeginning();
 
         Storyboard.gameObject.GetComponent<TweenAlpha>().Play();
-		StoryboardText.text = args;
+		StoryboardText.text = story;
 		Storyboard.gameObject.SetActive(true);
 
         m_supress_ads = supress_ads;
