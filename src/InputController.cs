@@ -329,6 +329,15 @@ public class InputController : SingletonController<InputController>
 		return session;
 	}
 
+	/// <summary>
+	/// Reads the next recorded key and frame; at the end of the file the key becomes -1.
+	/// </summary>
+	void ReadNextKey() {
+		m_end_of_stream_reached = m_read_file.EndOfStream;
+		m_active_fixed_key = m_end_of_stream_reached ? -1 : Int32.Parse( m_read_file.ReadLine() );
+		m_active_fixed_frame = m_end_of_stream_reached ? 0 : UInt32.Parse( m_read_file.ReadLine() );
+	}
+
 	public bool HandleState( int key_name, bool state) {
 		if(m_write_file != null) {
 			if(state) {	
@@ -340,9 +349,7 @@ public class InputController : SingletonController<InputController>
 		} else if(m_read_file != null ) {
 
 			if(m_active_fixed_frame <= iFixedFrameCount && key_name == m_active_fixed_key) {
-				m_end_of_stream_reached = m_read_file.EndOfStream;
-				m_active_fixed_key = m_end_of_stream_reached ? -1 : Int32.Parse( m_read_file.ReadLine() );
-				m_active_fixed_frame = m_end_of_stream_reached ? 0 : UInt32.Parse( m_read_file.ReadLine() );				
+				ReadNextKey();
 				return true;
 			} else if( m_read_file.EndOfStream ) {
 				if( m_end_of_stream_reached ) {
@@ -374,9 +381,7 @@ public class InputController : SingletonController<InputController>
 
 				if(m_active_fixed_frame <= iFixedFrameCount && key_name == m_active_fixed_key) {
 					string input_value = m_read_file.ReadLine();
-					m_end_of_stream_reached = m_read_file.EndOfStream;
-					m_active_fixed_key = m_end_of_stream_reached ? -1 : Int32.Parse( m_read_file.ReadLine() );
-					m_active_fixed_frame = m_end_of_stream_reached ? 0 : UInt32.Parse( m_read_file.ReadLine() );			
+					ReadNextKey();
 			
 					return input_value.Parse<T>();
 				} else if(m_end_of_stream_reached) {					
